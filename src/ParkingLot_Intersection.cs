@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class ParkingLot_Intersection : MonoBehaviour
+{
+    public delegate void delegate_set_bool(Collider collider);
+    public delegate_set_bool intersection_changed;
+    void OnTriggerEnter(Collider other)
+    {
+        if (other.name != "ParkingCollider") return;
+        intersection_changed(other);
+    }
+    void OnTriggerExit(Collider other)
+    {
+        if (other.name != "ParkingCollider") return;
+        intersection_changed(null);
+    }
+
+}
