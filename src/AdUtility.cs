@@ -40,6 +40,7 @@ public class AdUtility : MonoBehaviour
         // AdMob calls this delegate when an interstitial closes, so it is wired here before Update
         // can cache any ad.
         AdMob.interstitialOnClose = adMobOnClose; 
+        adSettingsWebUpdate();
     }
 
     void adSettingsWebUpdate()

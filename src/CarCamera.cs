@@ -1,4 +1,5 @@
 using UnityEngine;
+using Gear = DORVANEX_ParkingMode.DORVANEX_GearType;
 
 /// <summary>
 /// Chase camera that trails the player car at a fixed distance and swings behind it when reversing.

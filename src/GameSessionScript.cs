@@ -32,7 +32,7 @@ public class GameSessionScript : MonoBehaviour {
 	/// Picks the scene camera with the highest DORVANEX_ObjectPriority (missing component counts as
 	/// 0), skipping the two interface/main cameras; on equal priority the first found wins.
 	/// </summary>
-	public void reset_camera(bool forceCarCamera) {
+	public void reset_camera(bool forceCarCamera = false) {
 		
 		GameObject[] camList = GameObject.FindGameObjectsWithTag("MainCamera");
 		GameObject sceneCam = null;
@@ -230,6 +230,7 @@ public class GameSessionScript : MonoBehaviour {
 		}
 		
 		GameSession.gameResult = GameSession.GameResut.CRASH;
+		LevelInfo.increasePlayerLevelStat("failCount", GameSession.currentLevel);
 		
 		GameSession.gameState = GameSession.GameState.END;
 		

@@ -98,6 +98,7 @@ public class MenuController : MonoBehaviour
 		// The developer button is visible only in developer mode; showDeveloperMenu checks the
 		// same flag again.
 		developerButton.gameObject.SetActive(GameDebug.developerMode);
+		developerButton.onClick.AddListener(()=>{ showDeveloperMenu(activeMenu); });
 		
 		startLanguage();
 		// Runs one frame after startLanguage has captured the original texts, so translation

@@ -15,7 +15,7 @@ public class PlayerPrefsExtended
         var serializedString = DORVANEX_Welbelix_Utility.to_Base64String(value);
         PlayerPrefs.SetString(CryptoUtility.EncryptAES(key), CryptoUtility.EncryptAES(serializedString));
     }
-    public static T GetSerializable<T>(string key, T defaultValue)
+    public static T GetSerializable<T>(string key, T defaultValue = default(T))
     {
         string serializedString = PlayerPrefs.GetString(CryptoUtility.EncryptAES(key));
         if (string.IsNullOrEmpty(serializedString))

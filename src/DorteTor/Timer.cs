@@ -57,7 +57,7 @@ namespace DorteTor
 		// bu yuzden sadece iki control gerceklestirir.
 		//		1. Eger timer'i daha once bitirmis ise ignore edilir
 		//		2. Eger timer'i hic baslatmamis isen ignore edilir ve 0 degerini almis olursun (no error)
-		public static float stop(string name, bool log, bool delete = false)
+		public static float stop(string name, bool log = true, bool delete = false)
 		{
 			if(timer_values.ContainsKey(name) || ! timer_begin.ContainsKey(name) ) return (float)0;
 

@@ -1,0 +1,143 @@
+// Stand-in for the ads SDK (GoogleMobileAds, GoogleMobileAds.Api): ads load at once, a shown interstitial stays up until the host closes it, banners show and hide; written for this project's callers.
+using System;
+using System.Collections.Generic;
+
+namespace GoogleMobileAds.Api
+{
+	public enum AdPosition { Top, Bottom }
+
+	public class AdSize
+	{
+		public static readonly AdSize Banner = new AdSize();
+	}
+
+	public class AdRequest
+	{
+		public class Builder
+		{
+			public AdRequest Build() { return new AdRequest(); }
+		}
+	}
+
+	public class BannerView
+	{
+		static readonly List<BannerView> live = new List<BannerView>();
+		/// <summary>True while a (not destroyed) banner is shown.</summary>
+		public static bool Visible { get { return live.Exists(b => b.visible); } }
+
+		public event EventHandler<EventArgs> OnAdLoaded;
+		public event EventHandler<EventArgs> OnAdFailedToLoad;
+		public bool visible { get; private set; }
+
+		public BannerView(string adUnitId, AdSize size, AdPosition position)
+		{
+			live.Add(this);
+		}
+
+		/// <summary>A loaded banner shows itself, as the SDK does, then reports loaded.</summary>
+		public void LoadAd(AdRequest request)
+		{
+			Show();
+			if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
+		}
+
+		public void Show()
+		{
+			if (!visible) Console.WriteLine("[Ads] banner shown");
+			visible = true;
+		}
+
+		public void Hide()
+		{
+			if (visible) Console.WriteLine("[Ads] banner hidden");
+			visible = false;
+		}
+
+		public void Destroy()
+		{
+			Hide();
+			live.Remove(this);
+		}
+	}
+
+	public class InterstitialAd
+	{
+		/// <summary>The interstitial now on screen, or null. The host closes it with Shown.Close().</summary>
+		public static InterstitialAd Shown { get; private set; }
+
+		public event EventHandler<EventArgs> OnAdLoaded;
+		public event EventHandler<EventArgs> OnAdClosed;
+		bool loaded;
+
+		public InterstitialAd(string adUnitId) { }
+
+		public void LoadAd(AdRequest request)
+		{
+			loaded = true;
+			if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
+		}
+
+		public bool IsLoaded() { return loaded; }
+
+		public void Show()
+		{
+			if (!loaded || Shown != null) return;
+			Shown = this;
+			Console.WriteLine("[Ads] interstitial shown");
+		}
+
+		/// <summary>The user closes the ad: it leaves the screen and OnAdClosed is raised.</summary>
+		public void Close()
+		{
+			if (Shown != this) return;
+			Shown = null;
+			Console.WriteLine("[Ads] interstitial closed");
+			if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+		}
+
+		public void Destroy()
+		{
+			loaded = false;
+			if (Shown == this) Shown = null;
+		}
+	}
+
+	public class RewardBasedVideoAd
+	{
+		static readonly RewardBasedVideoAd instance = new RewardBasedVideoAd();
+		public static RewardBasedVideoAd Instance { get { return instance; } }
+		/// <summary>True while the rewarded video is on screen; the host closes it with Instance.Close().</summary>
+		public bool shown { get; private set; }
+
+		public event EventHandler<EventArgs> OnAdLoaded;
+		public event EventHandler<EventArgs> OnAdFailedToLoad;
+		public event EventHandler<EventArgs> OnAdClosed;
+		bool loaded;
+
+		RewardBasedVideoAd() { }
+
+		public void LoadAd(AdRequest request, string adUnitId)
+		{
+			loaded = true;
+			if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
+		}
+
+		public bool IsLoaded() { return loaded; }
+
+		public void Show()
+		{
+			if (!loaded || shown) return;
+			loaded = false;
+			shown = true;
+			Console.WriteLine("[Ads] rewarded video shown");
+		}
+
+		public void Close()
+		{
+			if (!shown) return;
+			shown = false;
+			Console.WriteLine("[Ads] rewarded video closed");
+			if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+		}
+	}
+}
