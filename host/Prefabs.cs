@@ -17,8 +17,8 @@ internal static class Prefabs
         // built under an inactive holder, so the prefabs' scripts never wake
         holder = new GameObject("PrefabHolder");
         holder.SetActive(false);
-        Resources.Register(P + "Car", Car(true));          // the drivable car of the level maps
-        Resources.Register(P + "PlayerCar", Car(false));   // the model car init swaps in (menus)
+        Resources.Register(P + "Car", Car(false));         // the drivable car of the level maps
+        Resources.Register(P + "PlayerCar", Car(true));    // the model car init swaps in (menus)
         Resources.Register(P + "CarSpot", CarSpot());
         Resources.Register(P + "ParkingLot", ParkingLot());
         Resources.Register(P + "Obstacle", Obstacle());
@@ -112,12 +112,13 @@ internal static class Prefabs
     #endregion
 
     /// <summary>
-    /// A car: body parts, plates, upgrade and paint parts, wheels, lights; the drivable one also
-    /// has the controller, parking mode, collision triggers, "ParkingCollider" and its cameras.
+    /// A car: body parts, plates, upgrade and paint parts, wheels, lights, the controller, parking
+    /// mode, collision triggers, "ParkingCollider" and its cameras. The model car is the same car
+    /// marked as a model spawn; GameSessionScript.init_PlayerCar_ModelOnly strips its driving parts.
     /// </summary>
-    static GameObject Car(bool drivable)
+    static GameObject Car(bool model)
     {
-        GameObject car = Root(drivable ? "Car" : "PlayerCar");
+        GameObject car = Root(model ? "PlayerCar" : "Car");
         car.tag = "Player";
 
         // body (materials named "_Body" are painted by the body colour)
@@ -164,7 +165,7 @@ internal static class Prefabs
         }
 
         // lights: groups of a left and a right lamp, each a lit material and a Light
-        foreach (string group in new string[] { "HeadLights", "RedLights", "BrakeLights", "ReverseLights" })
+        foreach (string group in new string[] { "HeadLights", "RedLights" })
         {
             float z = group == "HeadLights" ? 2.1f : -2.1f;
             foreach (string side in new string[] { "L", "R" })
@@ -176,29 +177,26 @@ internal static class Prefabs
             }
         }
 
-        if (drivable)
-        {
-            // the body trigger reports crashes, "ParkingCollider" is what the parking lot parts see
-            GameObject body = Child(car, "BodyTrigger", V(0, 0.7f, 0), Vector3.zero);
-            Box(body, V(1.8f, 1.4f, 4.3f), true);
-            body.AddComponent<DORVANEX_CarController_CollisionDetection>();
-            Box(Child(car, "ParkingCollider", V(0, 0.5f, 0), Vector3.zero), V(1.7f, 1f, 4f), true);
+        // the body trigger reports crashes, "ParkingCollider" is what the parking lot parts see
+        GameObject body = Child(car, "BodyTrigger", V(0, 0.7f, 0), Vector3.zero);
+        Box(body, V(1.8f, 1.4f, 4.3f), true);
+        body.AddComponent<DORVANEX_CarController_CollisionDetection>();
+        Box(Child(car, "ParkingCollider", V(0, 0.5f, 0), Vector3.zero), V(1.7f, 1f, 4f), true);
 
-            // car cameras; the hood camera has the mirrors and a mode button (side mirrors)
-            List<CarCameraBase> cameraList = new List<CarCameraBase>();
-            CarCameraBase hood = CarCam(car, "HoodCamera", 1, V(0, 1.3f, 0.5f), Vector3.zero);
-            hood.mirrorCamera = MirrorCam(hood.gameObject, "MirrorCamera", V(0, 0, -0.2f), V(0, 180, 0));
-            hood.mirrorLeftCamera = MirrorCam(hood.gameObject, "MirrorLeftCamera", V(-0.95f, -0.2f, 0.3f), V(0, 200, 0));
-            hood.mirrorRightCamera = MirrorCam(hood.gameObject, "MirrorRightCamera", V(0.95f, -0.2f, 0.3f), V(0, 160, 0));
-            Texture2D mirrorsIcon = new Texture2D(1, 1);
-            mirrorsIcon.name = "SideMirrors";
-            hood.modeImages.Add(mirrorsIcon);
-            cameraList.Add(hood);
-            cameraList.Add(CarCam(car, "RearCamera", 2, V(0, 1.0f, -2.2f), V(10, 180, 0)));
-            cameraList.Add(CarCam(car, "TopCamera", 3, V(0, 12f, 0), V(90, 0, 0)));
+        // car cameras; the hood camera has the mirrors and a mode button (side mirrors)
+        List<CarCameraBase> cameraList = new List<CarCameraBase>();
+        CarCameraBase hood = CarCam(car, "HoodCamera", 1, V(0, 1.3f, 0.5f), Vector3.zero);
+        hood.mirrorCamera = MirrorCam(hood.gameObject, "MirrorCamera", V(0, 0, -0.2f), V(0, 180, 0));
+        hood.mirrorLeftCamera = MirrorCam(hood.gameObject, "MirrorLeftCamera", V(-0.95f, -0.2f, 0.3f), V(0, 200, 0));
+        hood.mirrorRightCamera = MirrorCam(hood.gameObject, "MirrorRightCamera", V(0.95f, -0.2f, 0.3f), V(0, 160, 0));
+        Texture2D mirrorsIcon = new Texture2D(1, 1);
+        mirrorsIcon.name = "SideMirrors";
+        hood.modeImages.Add(mirrorsIcon);
+        cameraList.Add(hood);
+        cameraList.Add(CarCam(car, "RearCamera", 2, V(0, 1.0f, -2.2f), V(10, 180, 0)));
+        cameraList.Add(CarCam(car, "TopCamera", 3, V(0, 12f, 0), V(90, 0, 0)));
 
-            car.AddComponent<CameraList>().list = cameraList;
-        }
+        car.AddComponent<CameraList>().list = cameraList;
 
         car.AddComponent<Rigidbody>();
         car.AddComponent<DORVANEX_CarController_BodyParts>();
@@ -215,13 +213,10 @@ internal static class Prefabs
         }
         upgrade.paintPartsList.Add(paint);
 
-        if (drivable)
-        {
-            car.AddComponent<Prefab_CarBody>();     // takes the body colour from the map's data
-            car.AddComponent<DORVANEX_ParkingMode>();
-            car.AddComponent<RCCCarControllerV2>();
-        }
-        else
+        car.AddComponent<Prefab_CarBody>();     // takes the body colour from the map's data
+        car.AddComponent<DORVANEX_ParkingMode>();
+        car.AddComponent<RCCCarControllerV2>();
+        if (model)
         {
             car.AddComponent<PlayerCar_SpawnPoint>().playerCar = false;
             car.AddComponent<SpawnPointCalibration>();

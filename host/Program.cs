@@ -207,7 +207,7 @@ internal static class Program
                 if (!Usable(slider)) return true;
                 slider.value = Num(w[2]);
                 Console.WriteLine("slider " + PathOf(slider.gameObject) + " = " + slider.value);
-                Run(4);
+                Run(6);
                 break;
             }
             case "toggle":
@@ -217,7 +217,7 @@ internal static class Program
                 if (!Usable(toggle)) return true;
                 toggle.isOn = w.Length > 2 ? On(w[2]) : !toggle.isOn;
                 Console.WriteLine("toggle " + PathOf(toggle.gameObject) + " " + (toggle.isOn ? "on" : "off"));
-                Run(4);
+                Run(6);
                 break;
             }
             case "key":
@@ -338,13 +338,20 @@ internal static class Program
         }
         if (!Usable(button)) return;
         Console.WriteLine("clicked " + PathOf(button.gameObject) + Label(button));
-        button.onClick.Invoke();
+        // as the engine's event system: an exception in a listener is logged and play goes on
+        try { button.onClick.Invoke(); }
+        catch (Exception e) { Debug.LogException(e); }
     }
 
     static string Label(Button b)
     {
         Text t = b.GetComponentInChildren<Text>();
         return t == null || t.text.Length == 0 ? "" : " \"" + t.text + "\"";
+    }
+
+    static string Rgb(Color c)
+    {
+        return c.r.ToString("0.##") + "," + c.g.ToString("0.##") + "," + c.b.ToString("0.##");
     }
 
     static void Tree(Transform t, string indent, int depth)
@@ -354,7 +361,10 @@ internal static class Program
         Console.WriteLine(indent + (indent.Length == 0 ? PathOf(t.gameObject) : t.name)
             + (t.gameObject.activeSelf ? "" : " (inactive)")
             + (t.gameObject.tag != "Untagged" ? " tag=" + t.gameObject.tag : "")
-            + (parts.Count > 0 ? " [" + string.Join(", ", parts) + "]" : ""));
+            + (parts.Count > 0 ? " [" + string.Join(", ", parts) + "]" : "")
+            + (t.GetComponent<Text>() != null ? " : \"" + t.GetComponent<Text>().text + "\"" : "")
+            + (t.GetComponent<Light>() != null ? " light " + (t.GetComponent<Light>().enabled ? "on" : "off") + " intensity=" + t.GetComponent<Light>().intensity + " shadows=" + t.GetComponent<Light>().shadows : "")
+            + (t.GetComponent<Renderer>() != null && t.GetComponent<Renderer>().material != null ? " colour=" + Rgb(t.GetComponent<Renderer>().material.color) : ""));
         if (depth <= 0) return;
         foreach (Transform c in t)
             Tree(c, indent + "  ", depth - 1);
@@ -399,6 +409,8 @@ internal static class Program
                 string label = "";
                 Text lt = s.GetComponentInChildren<Text>();
                 if (!(s is InputField) && lt != null && lt.text.Length > 0) label = " \"" + lt.text + "\"";
+                foreach (Image icon in s.GetComponentsInChildren<Image>())
+                    if ((icon.name == "On" || icon.name == "Off") && icon.enabled) label += " [" + icon.name + "]";
                 if (s.name.StartsWith("Star") && s.image != null) label = s.image.color == Color.black ? " (star off)" : " (star lit)";
                 Console.WriteLine("  " + kind.PadRight(6) + " " + PathOf(s.gameObject) + label + value + (s.interactable ? "" : " (disabled)"));
             }

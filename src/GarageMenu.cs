@@ -49,7 +49,7 @@ public class GarageMenu : MonoBehaviour, MenuController.MenuInterface
 
     void updateColorPanel()
     {
-        Button[] colorButtons = colorPanel.GetComponentsInChildren<Button>();
+        Button[] colorButtons = colorPanel.GetComponentsInChildren<Button>(true);
 
         foreach (Button colorButton in colorButtons)
         {
@@ -412,7 +412,7 @@ public class GarageMenu : MonoBehaviour, MenuController.MenuInterface
 
         //! ColorButton
         Button buttonBodyColor = upgradeButtons[buttonIndex];
-        buttonBodyColor.GetComponentInChildren<Text>().text = "Color";
+        buttonBodyColor.GetComponentInChildren<Text>(true).text = "Color";
         buttonBodyColor.gameObject.SetActive(true);
         ++buttonIndex;
 
@@ -452,7 +452,7 @@ public class GarageMenu : MonoBehaviour, MenuController.MenuInterface
                 Button button = upgradeButtons[buttonIndex];
                 ++buttonIndex;
 
-                button.GetComponentInChildren<Text>().text = screenNames[i];
+                button.GetComponentInChildren<Text>(true).text = screenNames[i];
                 button.gameObject.SetActive(true);
                 button.onClick.RemoveAllListeners();
 

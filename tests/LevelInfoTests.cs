@@ -27,11 +27,11 @@ public class LevelInfoTests
 	}
 
 	[Fact]
-	public void RepeatWinWithoutNewStarsPaysAtLeastTheStarCount()
+	public void PrizeIsAtLeastTheStarCount()
 	{
 		LevelInfo.increasePlayerLevelStat("successCount", 0);
-		// 3*3 * 6 * 0.05 = 2.7, raised to the 3 stars
-		Assert.Equal(3, LevelInfo.calculatePrizeMoney(0, 5f, 3, 3));
+		// best stars fell from 3 to 2: (3*3 - 7.5) * 6 * 0.05 = 0.45, raised to the 3 stars
+		Assert.Equal(3, LevelInfo.calculatePrizeMoney(0, 5f, 3, 2));
 	}
 
 	[Fact]
