@@ -305,6 +305,11 @@ internal static class Program
 
     static bool Usable(Selectable s)
     {
+        if (InterstitialAd.Shown != null)
+        {
+            Console.WriteLine("refused: an interstitial ad covers the screen (closead closes it)");
+            return false;
+        }
         if (!s.gameObject.activeInHierarchy)
         {
             Console.WriteLine("refused: " + PathOf(s.gameObject) + " is not active");
@@ -418,8 +423,16 @@ internal static class Program
         Console.WriteLine("coins: " + PlayerData.getMoney());
         GameObject timer = Path("/DORVANEX_ParkingInterface/ParkingInterface/DORVANEX_Canvas/Text_ParkingTimer");
         if (timer != null) Console.WriteLine("timer: " + timer.GetComponent<Text>().text);
+        GameObject map = Path("/Map");
+        if (map != null && map.GetComponent<GameMap>() != null) Console.WriteLine("map: " + map.GetComponent<GameMap>().saveName);
+        CamManager cams = UnityEngine.Object.FindObjectOfType<CamManager>();
+        if (cams != null && !string.IsNullOrEmpty(cams.currentCameraName) && (mc == null || mc.activeMenu == null))
+            Console.WriteLine("camera: " + cams.currentCameraName);
+        GameObject fps = Path("/FPS_Monitor");
+        if (fps != null && fps.GetComponent<FPS_Monitor>().showFPS)
+            Console.WriteLine("fps: " + (1f / Time.unscaledDeltaTime).ToString("0") + " (average " + fps.GetComponent<FPS_Monitor>().getAverageFPS().ToString("0") + ")");
         Console.WriteLine("state: " + GameSession.gameState + (Time.timeScale == 0 ? " (time stopped)" : ""));
-        if (GameSession.gameState != GameSession.GameState.MENU && GameSession.playerCar != null && GameSession.playerCar.gameObject != null)
+        if (GameSession.gameState != GameSession.GameState.MENU && GameSession.gameState != GameSession.GameState.RUNNING_MINIMAL && GameSession.playerCar != null && GameSession.playerCar.gameObject != null)
             Console.WriteLine("level: " + LevelInfo.getLevelName(GameSession.currentLevel));
         Console.WriteLine("ads: interstitial " + (InterstitialAd.Shown != null ? "up" : "not shown") + ", banner " + (BannerView.Visible ? "up" : "hidden"));
     }

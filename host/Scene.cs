@@ -126,12 +126,14 @@ internal static class Scene
         roots.Clear();
         BuildCameras();
         GameObject parkingInterface = BuildParkingInterface();
-        BuildPlugins();
+        // minimal mode is a map scene without menus and ads: the session script finds neither then
+        bool minimal = minimalMap != null;
+        BuildPlugins(minimal);
         Child(null, "WebRequestManager").AddComponent<WebRequestManager>();
         Child(null, "FPS_Monitor").AddComponent<FPS_Monitor>();
-        MenuController menuController = BuildMenus();
+        MenuController menuController = minimal ? null : BuildMenus();
 
-        if (minimalMap != null)
+        if (minimal)
         {
             GameMap map = Child(null, "Map").AddComponent<GameMap>();
             map.saveName = minimalMap;
@@ -143,7 +145,7 @@ internal static class Scene
         CamManager camManager = session.AddComponent<CamManager>();
         GameMapChanger mapChanger = session.AddComponent<GameMapChanger>();
         script.gameCodeName = "Parking";
-        script.minimalMode = minimalMap != null;
+        script.minimalMode = minimal;
         script.minimalMode_reloadMap = true;
         script.mapChanger = mapChanger;
 
@@ -159,7 +161,7 @@ internal static class Scene
 
         // as the editor did: the session's references, then the menus'
         script.editor_start();
-        menuController.editor_start();
+        if (menuController != null) menuController.editor_start();
     }
 
     static void BuildCameras()
@@ -211,12 +213,15 @@ internal static class Scene
         Raw(mode.gameObject, "Icon");
     }
 
-    static void BuildPlugins()
+    static void BuildPlugins(bool minimal)
     {
-        AdUtility ads = Child(null, "Plugins/AdUtility").AddComponent<AdUtility>();
-        ads.admobAdUnitId = "interstitial-unit";
-        ads.admobRewardedUnitId = "rewarded-unit";
-        ads.admobBannerUnitId = "banner-unit";
+        if (!minimal)
+        {
+            AdUtility ads = Child(null, "Plugins/AdUtility").AddComponent<AdUtility>();
+            ads.admobAdUnitId = "interstitial-unit";
+            ads.admobRewardedUnitId = "rewarded-unit";
+            ads.admobBannerUnitId = "banner-unit";
+        }
 
         GameObject ga = Child(null, "Plugins/GAv4");
         ga.AddComponent<GoogleAnalyticsV4>();

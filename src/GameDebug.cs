@@ -59,6 +59,6 @@ public sealed class GameDebug {
         noLevelEnd = noLevelEnd;
         noPause = noPause;
         showFPS = showFPS;
-        GameSession.menuController.developerButton.gameObject.SetActive (true);
+        GameSession.menuController.developerButton.gameObject.SetActive (developerMode);
     }
 }
