@@ -17,6 +17,7 @@ internal static class Program
   show                     the screen: menu, its texts and buttons, coins, timer, state, ads
   tree PATH [DEPTH]        the objects under PATH (default depth 2; inactive ones marked)
   frames N                 run N frames (1/30 s each)
+  fps N                    the device runs N frames a second from now on (default 30)
   wait SECONDS             run frames for that much time
   click PATH|NAME          click a button (by path, or by a name unique among active buttons)
   type PATH TEXT           type TEXT into an input field and end the edit
@@ -177,6 +178,11 @@ internal static class Program
                 Args(w, 2);
                 Run(int.Parse(w[1]));
                 Console.WriteLine("ran " + w[1] + " frames");
+                break;
+            case "fps":
+                Args(w, 2);
+                Engine.FrameTime = 1f / Num(w[1]);
+                Console.WriteLine("frames now take " + Engine.FrameTime.ToString("0.000") + " s");
                 break;
             case "wait":
                 Args(w, 2);

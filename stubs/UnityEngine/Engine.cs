@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const float FrameTime = 1f / 30f;
+        public static float FrameTime = 1f / 30f; // real seconds a frame takes; the host's fps command sets it
         internal static readonly List<GameObject> allObjects = new List<GameObject>();
         internal static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();

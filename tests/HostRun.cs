@@ -1,0 +1,65 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// Runs the host program, as `dotnet run --project host` does, with commands typed on its input,
+/// and gives back what it printed.
+/// </summary>
+internal static class HostRun
+{
+	/// <summary>A prefs file of its own for one test: a fresh save.</summary>
+	internal static string NewPrefs()
+	{
+		return Path.Combine(Path.GetTempPath(), "parking-test-" + Guid.NewGuid().ToString("N") + ".prefs");
+	}
+
+	internal static string Run(string commands, string prefs = null, string options = "", string lang = "en_US.UTF-8")
+	{
+		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" --prefs \"" + (prefs ?? NewPrefs()) + "\" " + options);
+		start.RedirectStandardInput = true;
+		start.RedirectStandardOutput = true;
+		start.RedirectStandardError = true;
+		start.WorkingDirectory = Path.GetTempPath();
+		start.Environment["LANG"] = lang;
+		using (Process p = Process.Start(start))
+		{
+			p.StandardInput.Write(commands.Replace("\t", "").Trim() + "\nquit\n");
+			p.StandardInput.Close();
+			System.Threading.Tasks.Task<string> err = p.StandardError.ReadToEndAsync();
+			string output = p.StandardOutput.ReadToEnd();
+			Assert.True(p.WaitForExit(120000), "host did not end");
+			return output + err.Result;
+		}
+	}
+
+	/// <summary>The output of the last `show` in it.</summary>
+	internal static string LastShow(string output)
+	{
+		return output.Substring(output.LastIndexOf("> show", StringComparison.Ordinal));
+	}
+
+	/// <summary>The value after "name: " in the last `show` (coins, state, menu, ...).</summary>
+	internal static string Shown(string output, string name)
+	{
+		Match m = Regex.Match(LastShow(output), "^" + Regex.Escape(name) + ": (.*)$", RegexOptions.Multiline);
+		Assert.True(m.Success, name + " not shown");
+		return m.Groups[1].Value.Trim();
+	}
+
+	// Commands that bring a fresh save to level 1's run.
+	internal const string StartLevel1 = @"
+		click Play
+		click /MenuController/LevelSelectMenu/Levels/1/level
+		click startButton
+		wait 1";
+
+	internal const string Park = @"
+		touch /Map/PlayerCar/ParkingCollider /Map/ParkingLot/Cube
+		speed 0";
+
+	internal const string Crash = @"
+		touch /Map/PlayerCar/BodyTrigger /Map/Obstacle";
+}
