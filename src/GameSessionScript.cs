@@ -183,6 +183,7 @@ public class GameSessionScript : MonoBehaviour {
 				GameSession.gameState = GameSession.GameState.RUNNING_MINIMAL;
 				
 				GameSettings.init();
+				PlayerData.init();
 				GameSession.updateObjectGraphicsQuality(true);
 				
 

@@ -186,9 +186,9 @@ namespace UnityEngine
         }
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
-            // Every shape gets a renderer and a box collider.
+            // Every shape gets a renderer with the default material and a box collider.
             var go = new GameObject(type.ToString());
-            go.AddComponent<MeshRenderer>();
+            go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
             go.AddComponent<BoxCollider>();
             return go;
         }

@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// Jobs 17-19 played through the host.
+[Collection("engine")]
+public class DeveloperJobTests
+{
+	const string D = "/MenuController/DeveloperMenu/";
+
+	sealed class Lines : TextReader
+	{
+		readonly IEnumerator<string> e;
+		public Lines(IEnumerable<string> s) { e = s.GetEnumerator(); }
+		public override string ReadLine() { return e.MoveNext() ? e.Current : null; }
+	}
+
+	// The game's timers, scheduled calls and side-mirror switch are process-wide: a host run here
+	// starts from none and leaves none to the next test.
+	static void ClearStatics()
+	{
+		foreach (object list in new[] { typeof(DorteTor.Timer).GetField("timer_begin", Hidden).GetValue(null),
+			typeof(DorteTor.Timer).GetField("timer_values", Hidden).GetValue(null), typeof(InvokeRealTime).GetField("items", Hidden).GetValue(null) })
+			list.GetType().GetMethod("Clear").Invoke(list, null);
+		typeof(CamManager).GetField("sideMirrorEnabled", Hidden).SetValue(null, false);
+	}
+
+	const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Static;
+
+	/// <summary>
+	/// Runs the host in this process, one command at a time from commands; the code between two
+	/// commands sees the scene as the last command left it. Gives back what the host printed.
+	/// </summary>
+	internal static string InProcess(IEnumerable<string> commands, string options = "")
+	{
+		TextReader input = Console.In;
+		TextWriter output = Console.Out;
+		StringWriter printed = new StringWriter();
+		Engine.Reset();
+		ClearStatics();
+		Console.SetIn(new Lines(commands));
+		Console.SetOut(printed);
+		try
+		{
+			string[] args = (options + " --prefs " + HostRun.NewPrefs()).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			typeof(Program).GetMethod("Main", Hidden).Invoke(null, new object[] { args });
+		}
+		finally
+		{
+			Console.SetIn(input);
+			Console.SetOut(output);
+			GameDebug.developerMode = false;
+			PlayerPrefs.FilePath = null;
+			ClearStatics();
+		}
+		return printed.ToString();
+	}
+
+	[Fact]
+	public void SlowRunLowersGraphicsQualityForTheNextRun()
+	{
+		string output = HostRun.Run(HostRun.StartLevel1 + "\nwait 7" + HostRun.Park + "\nclick retryButton\nfps 20\nwait 7"
+			+ HostRun.Park + "\nclick retryButton\nwait 1\npause on\nclick settingsButton\nshow");
+		Assert.Contains("[Analytics] event Average_FPS / High Auto Shadow / 1 / 30", output);
+		Assert.Contains("[Analytics] event Average_FPS / High Auto Shadow / 1 / 20", output);
+		Assert.Single(Regex.Matches(output, "FPS_Monitor.AutoLowerGraphics"));
+		Assert.Contains("graphicQualitySelectedText : Normal", output);
+	}
+
+	[Fact]
+	public void DeveloperSwitchesLogAndPerformanceTest()
+	{
+		string output = HostRun.Run("click DeveloperButton\ntoggle " + D + "levelLockDisabledToggle on\ntoggle " + D
+			+ "noLevelEndToggle on\ntoggle " + D + "noPauseToggle on\ntoggle " + D + "showFPSToggle on\nclick backButton"
+			+ "\nclick Play\nclick /MenuController/LevelSelectMenu/Levels/5/level\nclick startButton\nfps 20\nwait 1\npause on"
+			+ HostRun.Park + "\nshow\nclick DeveloperButton\nclick performanceTestButton\nwait 60\ntype " + D
+			+ "logFilterInput Prefabs/_Parking/\nshow", options: "--developer");
+		string run = output.Split("> show")[1];
+		Assert.Contains("menu: none", run);
+		Assert.Contains("state: RUNNING", run);
+		Assert.Contains("level: 5", run);
+		Assert.Contains("fps: 20", run);
+		string log = Regex.Match(HostRun.LastShow(output), "LogScroll/Text : (.*)").Groups[1].Value;
+		Assert.Contains("FPS)  Prefabs/_Parking/Obstacle", log);
+		Assert.DoesNotContain("[GameSession]", log);
+	}
+
+	static IEnumerable<string> Mirrors(List<float> far)
+	{
+		foreach (string c in (HostRun.StartLevel1 + "\nclick Button_Camera\nclick Button_Camera\nclick Button_Camera_Mode1"
+			+ "\nclick DeveloperButton\ntoggle " + D + "mirrorLeftActiveToggle off\nclick backButton"
+			+ "\nclick Button_Camera_Mode1\nclick Button_Camera_Mode1\nclick DeveloperButton\ntype " + D + "mirrorDistanceInput 25").Split('\n'))
+			yield return c;
+		CamManager cams = GameSession.camManager;
+		far.Add(cams.currentMirrorLeftCamera == null ? -1 : cams.currentMirrorLeftCamera.farClipPlane);
+		far.Add(cams.currentMirrorRightCamera.farClipPlane);
+		far.Add(cams.currentMirrorCamera.farClipPlane);
+		yield return "type " + D + "mirrorDistanceInput twenty";
+		far.Add(cams.currentMirrorCamera.farClipPlane);
+	}
+
+	[Fact]
+	public void MirrorTogglesAndDistanceApplyToTheMirrorCameras()
+	{
+		List<float> far = new List<float>();
+		InProcess(Mirrors(far), "--developer");
+		Assert.Equal(new[] { -1f, 25f, 25f, 0f }, far);
+	}
+
+	[Fact]
+	public void MinimalModePlaysOneMapWithoutMenus()
+	{
+		string output = HostRun.Run("wait 1\nshow\nclick Button_Camera" + HostRun.Park + HostRun.Crash + "\nshow",
+			options: "--minimal _Parking/Levels/Level_1");
+		Assert.DoesNotContain("[Host] menu:", output);
+		Assert.Equal("_Parking/Levels/Level_1", HostRun.Shown(output, "map"));
+		Assert.Equal("RUNNING_MINIMAL", HostRun.Shown(output, "state"));
+		Assert.True(float.Parse(HostRun.Shown(output, "timer"), System.Globalization.CultureInfo.InvariantCulture) > 1f);
+		Assert.Equal("orbit", HostRun.Shown(output, "camera"));
+	}
+}

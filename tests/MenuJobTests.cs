@@ -1,0 +1,172 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Jobs 2 (level select), 3 (level start menu), 5 (level end menu), 6 (game over menu) and 7 (pause),
+// played through the host.
+public class MenuJobTests
+{
+	// Developer mode (--developer): the developer menu's switch opens every level.
+	internal const string Unlock = @"
+		click DeveloperButton
+		toggle /MenuController/DeveloperMenu/levelLockDisabledToggle on
+		click backButton";
+
+	const string Win1 = HostRun.StartLevel1 + HostRun.Park;
+	const string Lose1 = HostRun.StartLevel1 + HostRun.Crash;
+
+	/// <summary>The output of each `show`, in order.</summary>
+	internal static string[] Shows(string output)
+	{
+		return output.Split(new[] { "> show" }, StringSplitOptions.None).Skip(1).Select(s => "> show" + s).ToArray();
+	}
+
+	/// <summary>The value of a text or star line ("  text   PATH : VALUE") in the last `show`.</summary>
+	internal static string Value(string output, string path)
+	{
+		Match m = Regex.Match(HostRun.LastShow(output), "^  \\w+ +" + Regex.Escape(path) + " : (.*)$", RegexOptions.Multiline);
+		Assert.True(m.Success, path + " not shown");
+		return m.Groups[1].Value.Trim();
+	}
+
+	[Fact]
+	public void LevelSelectPagesLocksAndStars()
+	{
+		string output = HostRun.Run(@"click Play
+			click /MenuController/LevelSelectMenu/Levels/2/level
+			click /MenuController/LevelSelectMenu/Levels/1/level
+			click startButton" + HostRun.Park + @"
+			click levelSelectButton
+			show
+			click nextPageButton
+			show
+			click nextPageButton
+			click nextPageButton
+			click nextPageButton
+			click nextPageButton
+			show");
+		string[] shows = Shows(output);
+		Assert.Contains("refused: /MenuController/LevelSelectMenu/Levels/2/level is not interactable", output);
+		Assert.Equal("3", Value(shows[0], "/MenuController/LevelSelectMenu/Levels/1/level"));
+		Assert.Contains("/LevelSelectMenu/Levels/2/level \"2\"\n", shows[0]);
+		Assert.Contains("/LevelSelectMenu/Levels/3/level \"3\" (disabled)", shows[0]);
+		Assert.Contains("/LevelSelectMenu/Levels/1/level \"13\" (disabled)", shows[1]);
+		Assert.Contains("/LevelSelectMenu/previousPageButton \"<\"\n", shows[1]);
+		Assert.Contains("/LevelSelectMenu/Levels/8/level \"68\" (disabled)", shows[2]);
+		Assert.DoesNotContain("/Levels/9/level", shows[2]);
+		Assert.Contains("/LevelSelectMenu/nextPageButton \">\" (disabled)", shows[2]);
+	}
+
+	[Fact]
+	public void LevelStartMenuShowsTheLevelAndMovesBetweenLevels()
+	{
+		string output = HostRun.Run(Win1 + @"
+			click levelSelectButton
+			click /MenuController/LevelSelectMenu/Levels/1/level
+			wait 1
+			show
+			click nextLevelButton
+			show
+			click previousLevelButton
+			click changeLevelButton
+			show
+			click /MenuController/LevelSelectMenu/Levels/1/level
+			click mainMenuButton
+			show");
+		string[] shows = Shows(output);
+		Assert.Equal("LevelStartMenu", HostRun.Shown(shows[0], "menu"));
+		Assert.Equal("Level : 1", Value(shows[0], "/MenuController/LevelStartMenu/levelNameText"));
+		Assert.Equal("Best : 1.10", Value(shows[0], "/MenuController/LevelStartMenu/bestTimeText"));
+		Assert.Equal("3", Value(shows[0], "/MenuController/LevelStartMenu/StarPanel"));
+		Assert.Equal("RANK : 1", Value(shows[0], "/MenuController/LevelStartMenu/BestScoresPanel/Success/playerRankText"));
+		Assert.Contains("/LevelStartMenu/previousLevelButton \"<\" (disabled)", shows[0]);
+		Assert.Equal("Level : 2", Value(shows[1], "/MenuController/LevelStartMenu/levelNameText"));
+		Assert.DoesNotContain("bestTimeText", shows[1]);
+		Assert.DoesNotContain("StarPanel", shows[1]);
+		Assert.Contains("/LevelStartMenu/nextLevelButton \">\" (disabled)", shows[1]);
+		Assert.Equal("LevelSelectMenu", HostRun.Shown(shows[2], "menu"));
+		Assert.Equal("MainMenu", HostRun.Shown(shows[3], "menu"));
+	}
+
+	// The buttons of the level end, game over and pause menus; the level end menu shows no rate
+	// prompt on level 1.
+	[Theory]
+	[InlineData(Win1, "nextLevelButton", "LevelStartMenu", "levelNameText : Level : 2")]
+	[InlineData(Win1, "retryButton", "none", "timer: 0.")]
+	[InlineData(Win1, "levelSelectButton", "LevelSelectMenu", "Title : Select Level")]
+	[InlineData(Win1, "mainMenuButton", "MainMenu", "state: MENU")]
+	[InlineData(Lose1, "retryButton", "none", "timer: 0.")]
+	[InlineData(Lose1, "levelSelectButton", "LevelSelectMenu", "Title : Select Level")]
+	[InlineData(Lose1, "mainMenuButton", "MainMenu", "state: MENU")]
+	[InlineData(HostRun.StartLevel1 + "\nfocus off", "retryButton", "none", "timer: 0.")]
+	[InlineData(HostRun.StartLevel1 + "\nfocus off", "exitToMainMenuButton", "MainMenu", "state: MENU")]
+	public void EndAndPauseMenuButtonsLeadOn(string script, string button, string menu, string line)
+	{
+		string output = HostRun.Run(script + "\nclick " + button + "\nshow");
+		Assert.Equal(menu, HostRun.Shown(output, "menu"));
+		Assert.Contains(line, HostRun.LastShow(output));
+		Assert.DoesNotContain("AppRateMenu", output);
+	}
+
+	[Fact]
+	public void GameOverShowsTheReasonAndSkipLevelAfterThreeFailures()
+	{
+		string prefs = HostRun.NewPrefs();
+		string output = HostRun.Run(Lose1 + @"
+			show
+			click retryButton
+			wait 1" + HostRun.Crash + @"
+			click retryButton
+			wait 1" + HostRun.Crash + @"
+			show
+			click skipLevelButton
+			show", prefs);
+		string[] shows = Shows(output);
+		Assert.Equal("Crashed !!!", Value(shows[0], "/MenuController/GameOverMenu/reasonText"));
+		Assert.Equal("1", Value(shows[0], "/MenuController/GameOverMenu/levelNoText"));
+		Assert.DoesNotContain("skipLevelButton", shows[0]);
+		Assert.Contains("/GameOverMenu/skipLevelButton", shows[1]);
+		Assert.Equal("Level : 2", Value(shows[2], "/MenuController/LevelStartMenu/levelNameText"));
+
+		output = HostRun.Run("click Play\nshow", prefs);
+		Assert.Contains("/LevelSelectMenu/Levels/2/level \"2\"\n", output);
+	}
+
+	[Fact]
+	public void LosingFocusInARunPausesItAndAPauseOutsideOnlyStopsTime()
+	{
+		string output = HostRun.Run(@"pause on
+			show
+			pause off
+			frames 2
+			show" + HostRun.StartLevel1 + @"
+			focus off
+			show
+			wait 1
+			focus on
+			wait 1
+			show
+			click settingsButton
+			show
+			click /MenuController/SettingsMenu/mainMenuButton
+			show
+			click continueButton
+			wait 1
+			show");
+		string[] shows = Shows(output);
+		Assert.Equal("MainMenu", HostRun.Shown(shows[0], "menu"));
+		Assert.Equal("MENU (time stopped)", HostRun.Shown(shows[0], "state"));
+		Assert.Equal("MENU", HostRun.Shown(shows[1], "state"));
+		Assert.Equal("PauseMenu", HostRun.Shown(shows[2], "menu"));
+		Assert.Equal("PAUSE (time stopped)", HostRun.Shown(shows[2], "state"));
+		Assert.Equal("1", Value(shows[2], "/MenuController/PauseMenu/levelNoText"));
+		string timer = HostRun.Shown(shows[2], "timer");
+		Assert.Equal("PauseMenu", HostRun.Shown(shows[3], "menu"));
+		Assert.Equal(timer, HostRun.Shown(shows[3], "timer"));
+		Assert.Equal("SettingsMenu", HostRun.Shown(shows[4], "menu"));
+		Assert.Equal("PauseMenu", HostRun.Shown(shows[5], "menu"));
+		Assert.Equal("RUNNING", HostRun.Shown(shows[6], "state"));
+		Assert.True(float.Parse(HostRun.Shown(shows[6], "timer"), System.Globalization.CultureInfo.InvariantCulture) > float.Parse(timer, System.Globalization.CultureInfo.InvariantCulture) + 0.5f);
+	}
+}
