@@ -282,7 +282,6 @@ public class GameSessionScript : MonoBehaviour {
 			int newStars = LevelInfo.getPlayerStarCount(GameSession.currentLevel);
 			
 			
-			LevelInfo.increasePlayerLevelStat("successCount", GameSession.currentLevel);
 			
 			
 			// Score is in milliseconds, e.g. 12.34 s gives 12340; developer mode adds 60000 so
@@ -294,6 +293,8 @@ public class GameSessionScript : MonoBehaviour {
 			
 			
 			int prizeMoney = LevelInfo.calculatePrizeMoney(GameSession.currentLevel, parkingTimer, oldStars, newStars);
+			// counted after the prize, which pays the first clear of a level
+			LevelInfo.increasePlayerLevelStat("successCount", GameSession.currentLevel);
 			LogManager.Log("[GameSessionScript] prizeMoney : " + prizeMoney);
 			PlayerData.changeMoney( prizeMoney );
 			LogManager.Log("[GameSessionScript] money : " + PlayerData.getMoney());

@@ -101,7 +101,7 @@ public class AppJobTests
 		Assert.Contains("soundButton \"Sound\" [Off]", output);
 		Assert.Contains("stars  /MenuController/LevelSelectMenu/Levels/1/level : 3", output);
 		Assert.Matches("Levels/2/level \"2\"\r?\n", output);
-		Assert.Equal("9", HostRun.Shown(output, "coins"));
+		Assert.Equal("12", HostRun.Shown(output, "coins"));
 
 		string file = File.ReadAllText(prefs);
 		foreach (string plain in new[] { "34 ZZ 99", "PlayerData.Money", "GameSettings.sound_mute", "FF0000" })

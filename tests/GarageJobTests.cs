@@ -66,7 +66,7 @@ public class GarageJobTests
 			click buyButton
 			click mainMenuButton
 			show", prefs, "--developer");
-		Assert.Equal("40", HostRun.Shown(output, "coins"));
+		Assert.Equal("75", HostRun.Shown(output, "coins"));
 		Assert.Contains("refused: /MenuController/GarageMenu/BuyPanel/buyButton is not interactable", output);
 
 		output = HostRun.Run("click Garage\nclick /MenuController/GarageMenu/UpgradeButtons/Button2\nshow\ntree /Map/PlayerCar/Chassis 2", prefs);
@@ -75,6 +75,6 @@ public class GarageJobTests
 		Assert.Contains("BumperFront_1 [MeshRenderer]", output);
 		Assert.Contains("BumperBack_0 [MeshRenderer]", output);
 		Assert.Contains("BumperBack_1 (inactive)", output);
-		Assert.Equal("40", HostRun.Shown(output, "coins"));
+		Assert.Equal("75", HostRun.Shown(output, "coins"));
 	}
 }

@@ -32,12 +32,12 @@ public class PlayJobTests
 		Assert.Equal("LevelEndMenu", HostRun.Shown(shows[1], "menu"));
 		Assert.True(int.Parse(MenuJobTests.Value(shows[1], "/MenuController/LevelEndMenu/StarPanel")) < 3, "no star animation");
 		Assert.Equal("3", MenuJobTests.Value(shows[2], "/MenuController/LevelEndMenu/StarPanel"));
-		Assert.Equal("39", HostRun.Shown(output, "coins"));
+		Assert.Equal("42", HostRun.Shown(output, "coins"));
 		Assert.Equal("Best : 1.10", MenuJobTests.Value(output, "/MenuController/LevelEndMenu/TimeText_best"));
 		Assert.Equal("RANK : 1", MenuJobTests.Value(output, "/MenuController/LevelEndMenu/BestScoresPanel/Success/playerRankText"));
 
 		output = HostRun.Run("click Play\nclick /MenuController/LevelSelectMenu/Levels/1/level\nshow", prefs);
-		Assert.Equal("39", HostRun.Shown(output, "coins"));
+		Assert.Equal("42", HostRun.Shown(output, "coins"));
 		Assert.Equal("Best : 1.10", MenuJobTests.Value(output, "/MenuController/LevelStartMenu/bestTimeText"));
 		Assert.Equal("3", MenuJobTests.Value(output, "/MenuController/LevelStartMenu/StarPanel"));
 	}
