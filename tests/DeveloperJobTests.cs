@@ -19,16 +19,6 @@ public class DeveloperJobTests
 		public override string ReadLine() { return e.MoveNext() ? e.Current : null; }
 	}
 
-	// The game's timers, scheduled calls and side-mirror switch are process-wide: a host run here
-	// starts from none and leaves none to the next test.
-	static void ClearStatics()
-	{
-		foreach (object list in new[] { typeof(DorteTor.Timer).GetField("timer_begin", Hidden).GetValue(null),
-			typeof(DorteTor.Timer).GetField("timer_values", Hidden).GetValue(null), typeof(InvokeRealTime).GetField("items", Hidden).GetValue(null) })
-			list.GetType().GetMethod("Clear").Invoke(list, null);
-		typeof(CamManager).GetField("sideMirrorEnabled", Hidden).SetValue(null, false);
-	}
-
 	const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Static;
 
 	/// <summary>
@@ -41,7 +31,7 @@ public class DeveloperJobTests
 		TextWriter output = Console.Out;
 		StringWriter printed = new StringWriter();
 		Engine.Reset();
-		ClearStatics();
+		FreshGame.ClearStatics();
 		Console.SetIn(new Lines(commands));
 		Console.SetOut(printed);
 		try
@@ -55,7 +45,7 @@ public class DeveloperJobTests
 			Console.SetOut(output);
 			GameDebug.developerMode = false;
 			PlayerPrefs.FilePath = null;
-			ClearStatics();
+			FreshGame.ClearStatics();
 		}
 		return printed.ToString();
 	}

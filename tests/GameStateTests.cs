@@ -50,36 +50,3 @@ public class GameStateTests
 		Assert.Equal("PauseMenu", HostRun.Shown(output, "menu"));
 	}
 }
-
-/// <summary>
-/// A new game in this process, as the host starts one (for rules no player's command reaches in
-/// reasonable time). The engine runs one game a process: the game's static timers and queues are
-/// emptied first, else its start fails on timers already running.
-/// </summary>
-internal static class FreshGame
-{
-	internal static MenuController Start(System.Action onSave = null)
-	{
-		UnityEngine.Engine.FrameTime = 1f / 30f;
-		UnityEngine.PlayerPrefs.FilePath = null;
-		UnityEngine.Engine.Reset();
-		foreach (var f in new[] { (typeof(InvokeRealTime), "items"), (typeof(DorteTor.Timer), "timer_begin"),
-			(typeof(DorteTor.Timer), "timer_values"), (typeof(DorteTor.Timer), "pauseTimeStack"), (typeof(DorteTor.TimeAnalytics), "timeAnalytics") })
-		{
-			object o = f.Item1.GetField(f.Item2, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-			o.GetType().GetMethod("Clear").Invoke(o, null);
-		}
-		if (onSave != null) onSave();
-		Prefabs.RegisterAll();
-		Scene.Build(null);
-		UnityEngine.Engine.Frames(5);
-		return GameSession.menuController;
-	}
-
-	/// <summary>Clicks a button under /MenuController (as the host's click does) and runs 4 frames.</summary>
-	internal static void Click(string path)
-	{
-		GameSession.menuController.transform.Find(path).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-		UnityEngine.Engine.Frames(4);
-	}
-}

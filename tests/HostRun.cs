@@ -63,3 +63,43 @@ internal static class HostRun
 	internal const string Crash = @"
 		touch /Map/PlayerCar/BodyTrigger /Map/Obstacle";
 }
+
+/// <summary>
+/// A new game in this process, as the host starts one (for rules no player's command reaches in
+/// reasonable time). The engine runs one game a process: the game's static timers and queues are
+/// emptied first, else its start fails on timers already running.
+/// </summary>
+internal static class FreshGame
+{
+	internal static MenuController Start(System.Action onSave = null)
+	{
+		UnityEngine.Engine.FrameTime = 1f / 30f;
+		UnityEngine.PlayerPrefs.FilePath = null;
+		UnityEngine.Engine.Reset();
+		ClearStatics();
+		if (onSave != null) onSave();
+		Prefabs.RegisterAll();
+		Scene.Build(null);
+		UnityEngine.Engine.Frames(5);
+		return GameSession.menuController;
+	}
+
+	/// <summary>The game's timers, scheduled calls and side-mirror switch, which live as long as the process.</summary>
+	internal static void ClearStatics()
+	{
+		foreach (var f in new[] { (typeof(InvokeRealTime), "items"), (typeof(DorteTor.Timer), "timer_begin"),
+			(typeof(DorteTor.Timer), "timer_values"), (typeof(DorteTor.Timer), "pauseTimeStack"), (typeof(DorteTor.TimeAnalytics), "timeAnalytics") })
+		{
+			object o = f.Item1.GetField(f.Item2, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+			o.GetType().GetMethod("Clear").Invoke(o, null);
+		}
+		typeof(CamManager).GetField("sideMirrorEnabled", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+	}
+
+	/// <summary>Clicks a button under /MenuController (as the host's click does) and runs 4 frames.</summary>
+	internal static void Click(string path)
+	{
+		GameSession.menuController.transform.Find(path).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		UnityEngine.Engine.Frames(4);
+	}
+}
