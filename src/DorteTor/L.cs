@@ -55,6 +55,15 @@ namespace DorteTor
 			{ "Rate the game", "Oyunu puanla" },
 			{ "Rate", "Puan Ver" },
 			{ "Close", "Kapat" },
+			{ "On", "Açık" },
+			{ "Off", "Kapalı" },
+			{ "Sign in to see the best scores", "En iyi skorları görmek için giriş yap" },
+			{ "No connection", "Bağlantı yok" },
+			{ "Try our other game", "Diğer oyunumuzu dene" },
+			{ "Open", "Aç" },
+			{ "Please wait...", "Lütfen bekleyin..." },
+			{ "Cancel", "İptal" },
+			{ "Warning", "Uyarı" },
 		};
 
 		public static void load_EN()
