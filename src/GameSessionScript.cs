@@ -282,8 +282,6 @@ public class GameSessionScript : MonoBehaviour {
 			int newStars = LevelInfo.getPlayerStarCount(GameSession.currentLevel);
 			
 			
-			
-			
 			// Score is in milliseconds, e.g. 12.34 s gives 12340; developer mode adds 60000 so
 			// test scores rank behind real ones.
 			googlePlayUtility.PushScore( 
