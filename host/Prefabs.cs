@@ -40,28 +40,9 @@ internal static class Prefabs
         return o;
     }
 
-    /// <summary>
-    /// The child at path ("A/B/C") under parent; missing parts are created.
-    /// </summary>
-    static GameObject Child(GameObject parent, string path)
-    {
-        Transform t = parent.transform;
-        foreach (string name in path.Split('/'))
-        {
-            Transform c = t.Find(name);
-            if (c == null)
-            {
-                c = new GameObject(name).transform;
-                c.SetParent(t, false);
-            }
-            t = c;
-        }
-        return t.gameObject;
-    }
-
     static GameObject Child(GameObject parent, string path, Vector3 position, Vector3 euler)
     {
-        GameObject o = Child(parent, path);
+        GameObject o = Scene.Child(parent, path);
         o.transform.localPosition = position;
         o.transform.localEulerAngles = euler;
         return o;
@@ -135,7 +116,7 @@ internal static class Prefabs
         {
             float z = bumper == "Bumper_F" ? 2.15f : -2.15f;
             Mesh(car, "Chassis/" + bumper + "/Plate", "Plate", V(0, 0.5f, z), V(0.5f, 0.12f, 0.01f));
-            Child(car, "Chassis/" + bumper + "/Plate/Text").AddComponent<Text>();
+            Scene.Child(car, "Chassis/" + bumper + "/Plate/Text").AddComponent<Text>();
         }
 
         // upgrade parts: three per category, the first one fitted

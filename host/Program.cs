@@ -186,7 +186,7 @@ internal static class Program
                 break;
             case "wait":
                 Args(w, 2);
-                Run(Math.Max(1, (int)Math.Round(Num(w[1]) / Engine.FrameTime)));
+                Run(Engine.FramesFor(Num(w[1])));
                 Console.WriteLine("waited " + w[1] + " s");
                 break;
             case "click":
@@ -368,7 +368,7 @@ internal static class Program
     static void Tree(Transform t, string indent, int depth)
     {
         List<string> parts = t.gameObject.GetComponents<Component>()
-            .Where(c => !(c is Transform)).Select(c => c.GetType().Name).ToList();
+            .Where(c => !(c is Transform || c is RectTransform)).Select(c => c.GetType().Name).ToList();
         Console.WriteLine(indent + (indent.Length == 0 ? PathOf(t.gameObject) : t.name)
             + (t.gameObject.activeSelf ? "" : " (inactive)")
             + (t.gameObject.tag != "Untagged" ? " tag=" + t.gameObject.tag : "")
@@ -402,7 +402,7 @@ internal static class Program
         foreach (GameObject o in shown)
         {
             foreach (Text t in o.GetComponentsInChildren<Text>())
-                if (t.enabled && t.text.Length > 0 && t.GetComponentInParent<Button>() == null && t.GetComponentInParent<Selectable>() == null)
+                if (t.enabled && t.text.Length > 0 && t.GetComponentInParent<Selectable>() == null)
                     Console.WriteLine("  text   " + PathOf(t.gameObject) + " : " + t.text.Replace("\n", " | "));
             foreach (Transform panel in o.GetComponentsInChildren<Transform>())
             {

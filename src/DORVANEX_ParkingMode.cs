@@ -5,16 +5,11 @@ using UnityEngine;
 /// </summary>
 public class DORVANEX_ParkingMode : MonoBehaviour
 {
-	public enum DORVANEX_GearType { park, reverse, neutral, drive }
+	public enum DORVANEX_GearType { drive, reverse }   // drive first: the default
 
 	public bool gearLocked = false;
 
 	public DORVANEX_GearType current_inputGear { get; private set; }
-
-	void Awake()
-	{
-		current_inputGear = DORVANEX_GearType.drive;
-	}
 
 	public float getSpeed()
 	{

@@ -38,10 +38,6 @@ public class GameMapChanger : MonoBehaviour {
 		if (gameMap != null) {
 			DestroyImmediate(gameMap.gameObject);
 		}
-		GameObject old = GameObject.Find("/Map");
-		if (old != null) {
-			DestroyImmediate(old);
-		}
 
 		GameObject root = new GameObject("Map");
 		gameMap = root.AddComponent<GameMap>();

@@ -20,8 +20,7 @@ public static class InputManager
 	public static Dictionary<int, ScreenInput> screenInputList = new Dictionary<int, ScreenInput>();
 	public static int screenInputList_First = -1;
 
-	public static GameObject drivingControls;
-	public static Button button_Camera;
+	private static GameObject drivingControls;
 	public static Button button_Camera_Mode1;
 	public static Text text_cameraNo;
 
@@ -29,11 +28,10 @@ public static class InputManager
 	{
 		Transform controls = GameSession.parkingInterface.transform.Find("DORVANEX_Canvas/DrivingControls");
 		drivingControls = controls.gameObject;
-		button_Camera = controls.Find("Button_Camera").GetComponent<Button>();
 		button_Camera_Mode1 = controls.Find("Button_Camera_Mode1").GetComponent<Button>();
 		text_cameraNo = controls.Find("Text_CameraNo").GetComponent<Text>();
 
-		button_Camera.onClick.AddListener(() => {
+		controls.Find("Button_Camera").GetComponent<Button>().onClick.AddListener(() => {
 			PlayerData.cameraName = CamManager.getNextCameraName(PlayerData.cameraName);
 			GameSession.camManager.ChangeCamera(PlayerData.cameraName);
 		});
@@ -63,16 +61,10 @@ public static class InputManager
 	public static void update(bool paused)
 	{
 		Dictionary<int, Vector2> inputs = new Dictionary<int, Vector2>();
-		if (paused)
+		if (!paused)
 		{
-		}
-		else if (Input.touchCount == 0)
-		{
-			if (Input.GetMouseButton(0))
+			if (Input.touchCount == 0 && Input.GetMouseButton(0))
 				inputs[0] = Input.mousePosition;
-		}
-		else
-		{
 			foreach (Touch t in Input.touches)
 				if (t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled)
 					inputs[t.fingerId] = t.position;

@@ -8,11 +8,6 @@ public class AppJobTests
 {
 	const string Mirrors = "tree /DORVANEX_ParkingInterface/ParkingInterface/DORVANEX_Canvas/Mirrors";
 
-	static string[] All(string output, string name)
-	{
-		return Regex.Matches(output, "^" + name + ": (.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value.Trim()).ToArray();
-	}
-
 	static string Clicks(string button, int n)
 	{
 		return string.Concat(Enumerable.Repeat("\nclick " + button, n)) + "\nshow";
@@ -33,7 +28,7 @@ public class AppJobTests
 		string prefs = HostRun.NewPrefs();
 		string output = HostRun.Run(HostRun.StartLevel1 + "\nshow" + Clicks("Button_Camera", 2) + "\n" + Mirrors
 			+ "\nclick Button_Camera_Mode1\n" + Mirrors + Clicks("Button_Camera", 3) + Clicks("Button_Camera", 2), prefs);
-		Assert.Equal(new[] { "main", "HoodCamera", "main", "HoodCamera" }, All(output, "camera"));
+		Assert.Equal(new[] { "main", "HoodCamera", "main", "HoodCamera" }, HostRun.All(output, "camera"));
 		Assert.Contains("DrivingControls/Text_CameraNo : 3", output);
 		int off = output.IndexOf("MirrorLeftImage (inactive)"), on = output.IndexOf("MirrorLeftImage [RawImage]");
 		Assert.True(off >= 0 && on > off, "the mode button did not switch the side mirrors on");
@@ -41,16 +36,20 @@ public class AppJobTests
 		Assert.Equal("HoodCamera", HostRun.Shown(HostRun.Run(HostRun.StartLevel1 + "\nshow", prefs), "camera"));
 	}
 
+	// Levels 1 and 2 never show an interstitial, at a crash or a win; level 3 does at each (the menu
+	// waits behind the ad; the next one is cached on the 10-second check).
 	[Fact]
 	public void BannerHiddenInRunsInterstitialAtRunEndFromLevelThree()
 	{
-		const string next = "\nclick nextLevelButton\nclick startButton\nwait 1" + HostRun.Park;
-		string output = HostRun.Run(HostRun.StartLevel1 + "\nshow" + HostRun.Park + "\nshow" + next + next
-			+ "\nshow\nclosead\nclick mainMenuButton\nshow");
-		Assert.Equal(new[] { "interstitial not shown, banner hidden", "interstitial not shown, banner up",
-			"interstitial up, banner up", "interstitial not shown, banner hidden" }, All(output, "ads"));
-		Assert.Equal(new[] { "1", "1", "3" }, All(output, "level"));
-		Assert.Equal("MainMenu", HostRun.Shown(output, "menu"));
+		const string next = "\nclick nextLevelButton\nclick startButton\nwait 1";
+		string output = HostRun.Run(HostRun.StartLevel1 + "\nshow" + HostRun.Crash + "\nshow\nclick retryButton\nwait 1" + HostRun.Park
+			+ "\nshow" + next + HostRun.Park + "\nshow" + next + HostRun.Crash + "\nshow\nclosead\nshow\nclick retryButton\nwait 10"
+			+ HostRun.Park + "\nshow\nclosead\nclick mainMenuButton\nshow");
+		string hidden = "interstitial not shown, banner hidden", up = "interstitial not shown, banner up", ad = "interstitial up, banner up";
+		Assert.Equal(new[] { hidden, up, up, up, ad, up, ad, hidden }, HostRun.All(output, "ads"));
+		Assert.Equal(new[] { "1", "1", "1", "2", "3", "3", "3" }, HostRun.All(output, "level"));
+		Assert.Equal(new[] { "none", "GameOverMenu", "LevelEndMenu", "LevelEndMenu", "GameOverMenu", "GameOverMenu", "LevelEndMenu", "MainMenu" },
+			HostRun.All(output, "menu"));
 	}
 
 	[Fact]

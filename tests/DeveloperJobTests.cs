@@ -1,9 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
 
 // Jobs 17-19 played through the host.
@@ -11,44 +7,6 @@ using Xunit;
 public class DeveloperJobTests
 {
 	const string D = "/MenuController/DeveloperMenu/";
-
-	sealed class Lines : TextReader
-	{
-		readonly IEnumerator<string> e;
-		public Lines(IEnumerable<string> s) { e = s.GetEnumerator(); }
-		public override string ReadLine() { return e.MoveNext() ? e.Current : null; }
-	}
-
-	const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Static;
-
-	/// <summary>
-	/// Runs the host in this process, one command at a time from commands; the code between two
-	/// commands sees the scene as the last command left it. Gives back what the host printed.
-	/// </summary>
-	internal static string InProcess(IEnumerable<string> commands, string options = "")
-	{
-		TextReader input = Console.In;
-		TextWriter output = Console.Out;
-		StringWriter printed = new StringWriter();
-		Engine.Reset();
-		FreshGame.ClearStatics();
-		Console.SetIn(new Lines(commands));
-		Console.SetOut(printed);
-		try
-		{
-			string[] args = (options + " --prefs " + HostRun.NewPrefs()).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			typeof(Program).GetMethod("Main", Hidden).Invoke(null, new object[] { args });
-		}
-		finally
-		{
-			Console.SetIn(input);
-			Console.SetOut(output);
-			GameDebug.developerMode = false;
-			PlayerPrefs.FilePath = null;
-			FreshGame.ClearStatics();
-		}
-		return printed.ToString();
-	}
 
 	[Fact]
 	public void SlowRunLowersGraphicsQualityForTheNextRun()
@@ -69,7 +27,7 @@ public class DeveloperJobTests
 			+ "\nclick Play\nclick /MenuController/LevelSelectMenu/Levels/5/level\nclick startButton\nfps 20\nwait 1\npause on"
 			+ HostRun.Park + "\nshow\nclick DeveloperButton\nclick performanceTestButton\nwait 60\ntype " + D
 			+ "logFilterInput Prefabs/_Parking/\nshow", options: "--developer");
-		string run = output.Split("> show")[1];
+		string run = HostRun.Shows(output)[0];
 		Assert.Contains("menu: none", run);
 		Assert.Contains("state: RUNNING", run);
 		Assert.Contains("level: 5", run);
@@ -97,7 +55,7 @@ public class DeveloperJobTests
 	public void MirrorTogglesAndDistanceApplyToTheMirrorCameras()
 	{
 		List<float> far = new List<float>();
-		InProcess(Mirrors(far), "--developer");
+		FreshGame.Run(Mirrors(far), true);
 		Assert.Equal(new[] { -1f, 25f, 25f, 0f }, far);
 	}
 

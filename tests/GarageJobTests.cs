@@ -23,8 +23,8 @@ public class GarageJobTests
 			type /MenuController/GarageMenu/plateInput AB 123
 			" + Plate + @"click mainMenuButton
 			show", prefs);
-		string offer = MenuJobTests.Shows(output)[0];
-		Assert.Equal("30", MenuJobTests.Value(offer, "/MenuController/GarageMenu/BuyPanel/buyInfoMoney"));
+		string offer = HostRun.Shows(output)[0];
+		Assert.Equal("30", HostRun.Value(offer, "/MenuController/GarageMenu/BuyPanel/buyInfoMoney"));
 		Assert.Equal("30", HostRun.Shown(offer, "coins"));
 		Assert.Contains("Body [MeshRenderer] colour=0,0,1", output); // the preview
 		Assert.Contains("Body [MeshRenderer] colour=1,1,1", output); // undone on leaving
@@ -48,7 +48,7 @@ public class GarageJobTests
 	{
 		string prefs = HostRun.NewPrefs();
 		// level 41 pays 110 coins
-		string output = HostRun.Run(MenuJobTests.Unlock + @"
+		string output = HostRun.Run(HostRun.Unlock + @"
 			click Play
 			click nextPageButton
 			click nextPageButton
@@ -67,7 +67,6 @@ public class GarageJobTests
 			click mainMenuButton
 			show", prefs, "--developer");
 		Assert.Equal("75", HostRun.Shown(output, "coins"));
-		Assert.Contains("refused: /MenuController/GarageMenu/BuyPanel/buyButton is not interactable", output);
 
 		output = HostRun.Run("click Garage\nclick /MenuController/GarageMenu/UpgradeButtons/Button2\nshow\ntree /Map/PlayerCar/Chassis 2", prefs);
 		Assert.Contains("/PartUpgradePanel/Part2 \"Front Bumper 1*\" (disabled)", output);

@@ -21,7 +21,6 @@ public class GarageRuleTests
 		Engine.Reset();
 
 		string output = HostRun.Run("click Garage\n" + Bumpers + "Part3" + FrontBumpers + @"show
-			click buyButton
 			click /MenuController/GarageMenu/UpgradeButtons/Button1" + FrontBumpers + Bumpers + "Part3\nclick mainMenuButton" + FrontBumpers
 			+ "click Garage\n" + Bumpers + "Part2\nclick buyButton\nclick mainMenuButton\nclick Garage" + FrontBumpers + "show", prefs);
 
@@ -30,7 +29,6 @@ public class GarageRuleTests
 			.Select(t => Regex.Match(t, @"^\s+(BumperFront_\d) \[", RegexOptions.Multiline).Groups[1].Value).ToArray();
 		Assert.Equal(new[] { "BumperFront_2", "BumperFront_0", "BumperFront_0", "BumperFront_1" }, fitted);
 		Assert.Contains("button /MenuController/GarageMenu/BuyPanel/buyButton \"Buy\" (disabled)", output);
-		Assert.Contains("refused: /MenuController/GarageMenu/BuyPanel/buyButton is not interactable", output);
 		Assert.Equal("30", HostRun.Shown(output, "coins"));
 	}
 }

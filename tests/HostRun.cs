@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -41,6 +43,26 @@ internal static class HostRun
 		return output.Substring(output.LastIndexOf("> show", StringComparison.Ordinal));
 	}
 
+	/// <summary>The output of each `show`, in order.</summary>
+	internal static string[] Shows(string output)
+	{
+		return output.Split("> show").Skip(1).Select(s => "> show" + s).ToArray();
+	}
+
+	/// <summary>The value after "name: " in each `show`, in order.</summary>
+	internal static string[] All(string output, string name)
+	{
+		return Regex.Matches(output, "^" + name + ": (.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value.Trim()).ToArray();
+	}
+
+	/// <summary>The value of a text or star line ("  text   PATH : VALUE") in the last `show`.</summary>
+	internal static string Value(string output, string path)
+	{
+		Match m = Regex.Match(LastShow(output), "^  \\w+ +" + Regex.Escape(path) + " : (.*)$", RegexOptions.Multiline);
+		Assert.True(m.Success, path + " not shown");
+		return m.Groups[1].Value.Trim();
+	}
+
 	/// <summary>The value after "name: " in the last `show` (coins, state, menu, ...).</summary>
 	internal static string Shown(string output, string name)
 	{
@@ -62,6 +84,12 @@ internal static class HostRun
 
 	internal const string Crash = @"
 		touch /Map/PlayerCar/BodyTrigger /Map/Obstacle";
+
+	// Developer mode (--developer): the developer menu's switch opens every level.
+	internal const string Unlock = @"
+		click DeveloperButton
+		toggle /MenuController/DeveloperMenu/levelLockDisabledToggle on
+		click backButton";
 }
 
 /// <summary>
@@ -82,6 +110,32 @@ internal static class FreshGame
 		Scene.Build(null);
 		UnityEngine.Engine.Frames(5);
 		return GameSession.menuController;
+	}
+
+	/// <summary>
+	/// Starts a new game and runs the host's commands on it one at a time; the code between two
+	/// commands sees the scene as the last command left it. Gives back what was printed.
+	/// </summary>
+	internal static string Run(IEnumerable<string> commands, bool developer = false)
+	{
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		GameDebug.developerMode = developer;
+		try
+		{
+			Start();
+			System.Reflection.MethodInfo command = typeof(Program).GetMethod("Command", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+			foreach (string c in commands)
+				if (c.Trim().Length > 0) command.Invoke(null, new object[] { c.Trim() });
+		}
+		finally
+		{
+			Console.SetOut(console);
+			GameDebug.developerMode = false;
+			ClearStatics();
+		}
+		return printed.ToString();
 	}
 
 	/// <summary>The game's timers, scheduled calls and side-mirror switch, which live as long as the process.</summary>

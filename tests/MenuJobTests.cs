@@ -1,34 +1,12 @@
-using System;
-using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
+using static HostRun;
 
 // Jobs 2 (level select), 3 (level start menu), 5 (level end menu), 6 (game over menu) and 7 (pause),
 // played through the host.
 public class MenuJobTests
 {
-	// Developer mode (--developer): the developer menu's switch opens every level.
-	internal const string Unlock = @"
-		click DeveloperButton
-		toggle /MenuController/DeveloperMenu/levelLockDisabledToggle on
-		click backButton";
-
 	const string Win1 = HostRun.StartLevel1 + HostRun.Park;
 	const string Lose1 = HostRun.StartLevel1 + HostRun.Crash;
-
-	/// <summary>The output of each `show`, in order.</summary>
-	internal static string[] Shows(string output)
-	{
-		return output.Split(new[] { "> show" }, StringSplitOptions.None).Skip(1).Select(s => "> show" + s).ToArray();
-	}
-
-	/// <summary>The value of a text or star line ("  text   PATH : VALUE") in the last `show`.</summary>
-	internal static string Value(string output, string path)
-	{
-		Match m = Regex.Match(HostRun.LastShow(output), "^  \\w+ +" + Regex.Escape(path) + " : (.*)$", RegexOptions.Multiline);
-		Assert.True(m.Success, path + " not shown");
-		return m.Groups[1].Value.Trim();
-	}
 
 	[Fact]
 	public void LevelSelectPagesLocksAndStars()
@@ -112,7 +90,6 @@ public class MenuJobTests
 	[Fact]
 	public void GameOverShowsTheReasonAndSkipLevelAfterThreeFailures()
 	{
-		string prefs = HostRun.NewPrefs();
 		string output = HostRun.Run(Lose1 + @"
 			show
 			click retryButton
@@ -121,26 +98,25 @@ public class MenuJobTests
 			wait 1" + HostRun.Crash + @"
 			show
 			click skipLevelButton
-			show", prefs);
+			show
+			click changeLevelButton
+			show");
 		string[] shows = Shows(output);
 		Assert.Equal("Crashed !!!", Value(shows[0], "/MenuController/GameOverMenu/reasonText"));
 		Assert.Equal("1", Value(shows[0], "/MenuController/GameOverMenu/levelNoText"));
 		Assert.DoesNotContain("skipLevelButton", shows[0]);
 		Assert.Contains("/GameOverMenu/skipLevelButton", shows[1]);
 		Assert.Equal("Level : 2", Value(shows[2], "/MenuController/LevelStartMenu/levelNameText"));
-
-		output = HostRun.Run("click Play\nshow", prefs);
-		Assert.Contains("/LevelSelectMenu/Levels/2/level \"2\"\n", output);
+		Assert.Contains("/LevelSelectMenu/Levels/2/level \"2\"\n", shows[3]);
+		// the skip is sent with the level's failures
+		Assert.Contains("event Level / 1 / crash-skipLevel / 3", output);
 	}
 
 	[Fact]
-	public void LosingFocusInARunPausesItAndAPauseOutsideOnlyStopsTime()
+	public void LosingFocusInARunPausesIt()
 	{
-		string output = HostRun.Run(@"pause on
-			show
-			pause off
-			frames 2
-			show" + HostRun.StartLevel1 + @"
+		// a pause outside a run: GameStateTests.NestedPausesRestoreTimeInReverseOrder
+		string output = HostRun.Run(HostRun.StartLevel1 + @"
 			focus off
 			show
 			wait 1
@@ -155,18 +131,15 @@ public class MenuJobTests
 			wait 1
 			show");
 		string[] shows = Shows(output);
-		Assert.Equal("MainMenu", HostRun.Shown(shows[0], "menu"));
-		Assert.Equal("MENU (time stopped)", HostRun.Shown(shows[0], "state"));
-		Assert.Equal("MENU", HostRun.Shown(shows[1], "state"));
-		Assert.Equal("PauseMenu", HostRun.Shown(shows[2], "menu"));
-		Assert.Equal("PAUSE (time stopped)", HostRun.Shown(shows[2], "state"));
-		Assert.Equal("1", Value(shows[2], "/MenuController/PauseMenu/levelNoText"));
-		string timer = HostRun.Shown(shows[2], "timer");
+		Assert.Equal("PauseMenu", HostRun.Shown(shows[0], "menu"));
+		Assert.Equal("PAUSE (time stopped)", HostRun.Shown(shows[0], "state"));
+		Assert.Equal("1", Value(shows[0], "/MenuController/PauseMenu/levelNoText"));
+		string timer = HostRun.Shown(shows[0], "timer");
+		Assert.Equal("PauseMenu", HostRun.Shown(shows[1], "menu"));
+		Assert.Equal(timer, HostRun.Shown(shows[1], "timer"));
+		Assert.Equal("SettingsMenu", HostRun.Shown(shows[2], "menu"));
 		Assert.Equal("PauseMenu", HostRun.Shown(shows[3], "menu"));
-		Assert.Equal(timer, HostRun.Shown(shows[3], "timer"));
-		Assert.Equal("SettingsMenu", HostRun.Shown(shows[4], "menu"));
-		Assert.Equal("PauseMenu", HostRun.Shown(shows[5], "menu"));
-		Assert.Equal("RUNNING", HostRun.Shown(shows[6], "state"));
-		Assert.True(float.Parse(HostRun.Shown(shows[6], "timer"), System.Globalization.CultureInfo.InvariantCulture) > float.Parse(timer, System.Globalization.CultureInfo.InvariantCulture) + 0.5f);
+		Assert.Equal("RUNNING", HostRun.Shown(shows[4], "state"));
+		Assert.True(float.Parse(HostRun.Shown(shows[4], "timer"), System.Globalization.CultureInfo.InvariantCulture) > float.Parse(timer, System.Globalization.CultureInfo.InvariantCulture) + 0.5f);
 	}
 }

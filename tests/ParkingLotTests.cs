@@ -11,11 +11,7 @@ public class ParkingLotTests
 	[Fact]
 	public void OnlyTheCentreAloneIsParkedAndGreen()
 	{
-		string output = HostRun.Run(@"
-			click Play
-			click /MenuController/LevelSelectMenu/Levels/1/level
-			click startButton
-			wait 1
+		string output = HostRun.Run(HostRun.StartLevel1 + @"
 			speed 2
 			touch " + Car + @"Cube
 			tree /Map/ParkingLot 1
@@ -44,8 +40,7 @@ public class ParkingLotTests
 		Assert.Equal(new[] { "0,1,0", "1,0.92,0.02", "1,1,1", "1,0.92,0.02", "0,1,0" }, colours);
 
 		// moving on the centre, stopped on the centre and a line, gone, on the centre and an outer line: still running
-		string[] states = Regex.Matches(output, "^state: (.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value.Trim()).ToArray();
-		Assert.Equal(new[] { "RUNNING", "RUNNING", "RUNNING", "END (time stopped)" }, states);
+		Assert.Equal(new[] { "RUNNING", "RUNNING", "RUNNING", "END (time stopped)" }, HostRun.All(output, "state"));
 		Assert.Equal("LevelEndMenu", HostRun.Shown(output, "menu"));
 	}
 }

@@ -205,7 +205,7 @@ public class PartsJobTests
 	public void ToggleImageShowsOnlyWhileTheToggleIsOff()
 	{
 		string output = HostRun.Run("click Settings\nshow\ntoggle /MenuController/SettingsMenu/autoGraphicsConfigToggle off\nshow");
-		Assert.Contains("\"Automatic Graphics\" on", output.Split("> show")[1]);
+		Assert.Contains("\"Automatic Graphics\" on", HostRun.Shows(output)[0]);
 		Assert.Contains("\"Automatic Graphics\" [Off] off", HostRun.LastShow(output));
 	}
 
@@ -232,7 +232,7 @@ public class PartsJobTests
 	public void OfflineAdAndWaitMenusOpenForOtherCallers()
 	{
 		List<string> seen = new List<string>();
-		string output = DeveloperJobTests.InProcess(Dialogs(seen));
+		string output = FreshGame.Run(Dialogs(seen));
 		Assert.Contains("menu: OfflineAdMenu", output);
 		Assert.Contains("[Application] OpenURL https://play.google.com/store/apps/details?id=", output);
 		Assert.Contains("WaitMenu/infoText : Please wait...", output);

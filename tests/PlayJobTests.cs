@@ -16,12 +16,12 @@ public class PlayJobTests
 		fps 0.1
 		wait 6001";
 
+	// Kept across a restart: AppJobTests.SaveDataIsKeptAcrossARestartAndEncrypted.
 	[Fact]
 	public void ParkingRightEndsTheLevelAsAWinWithPrizeStarsAndBestTime()
 	{
-		string prefs = HostRun.NewPrefs();
-		string output = HostRun.Run(HostRun.StartLevel1 + "\nshow" + HostRun.Park + "\nshow\nwait 1\nshow", prefs);
-		string[] shows = MenuJobTests.Shows(output);
+		string output = HostRun.Run(HostRun.StartLevel1 + "\nshow" + HostRun.Park + "\nshow\nwait 1\nshow");
+		string[] shows = HostRun.Shows(output);
 
 		Assert.Equal("none", HostRun.Shown(shows[0], "menu"));
 		Assert.Equal("RUNNING", HostRun.Shown(shows[0], "state"));
@@ -30,16 +30,11 @@ public class PlayJobTests
 
 		Assert.Contains("[Analytics] event Level / 1 / win_starcount / 3", output);
 		Assert.Equal("LevelEndMenu", HostRun.Shown(shows[1], "menu"));
-		Assert.True(int.Parse(MenuJobTests.Value(shows[1], "/MenuController/LevelEndMenu/StarPanel")) < 3, "no star animation");
-		Assert.Equal("3", MenuJobTests.Value(shows[2], "/MenuController/LevelEndMenu/StarPanel"));
+		Assert.True(int.Parse(HostRun.Value(shows[1], "/MenuController/LevelEndMenu/StarPanel")) < 3, "no star animation");
+		Assert.Equal("3", HostRun.Value(shows[2], "/MenuController/LevelEndMenu/StarPanel"));
 		Assert.Equal("42", HostRun.Shown(output, "coins"));
-		Assert.Equal("Best : 1.10", MenuJobTests.Value(output, "/MenuController/LevelEndMenu/TimeText_best"));
-		Assert.Equal("RANK : 1", MenuJobTests.Value(output, "/MenuController/LevelEndMenu/BestScoresPanel/Success/playerRankText"));
-
-		output = HostRun.Run("click Play\nclick /MenuController/LevelSelectMenu/Levels/1/level\nshow", prefs);
-		Assert.Equal("42", HostRun.Shown(output, "coins"));
-		Assert.Equal("Best : 1.10", MenuJobTests.Value(output, "/MenuController/LevelStartMenu/bestTimeText"));
-		Assert.Equal("3", MenuJobTests.Value(output, "/MenuController/LevelStartMenu/StarPanel"));
+		Assert.Equal("Best : 1.10", HostRun.Value(output, "/MenuController/LevelEndMenu/TimeText_best"));
+		Assert.Equal("RANK : 1", HostRun.Value(output, "/MenuController/LevelEndMenu/BestScoresPanel/Success/playerRankText"));
 	}
 
 	[Theory]
@@ -49,7 +44,7 @@ public class PlayJobTests
 	{
 		string output = HostRun.Run(script + "\nshow");
 		Assert.Equal("GameOverMenu", HostRun.Shown(output, "menu"));
-		Assert.Equal(reason, MenuJobTests.Value(output, "/MenuController/GameOverMenu/reasonText"));
+		Assert.Equal(reason, HostRun.Value(output, "/MenuController/GameOverMenu/reasonText"));
 		Assert.Equal("END (time stopped)", HostRun.Shown(output, "state"));
 		Assert.Equal("30", HostRun.Shown(output, "coins"));
 		Assert.Contains("[Analytics] event Level / 1 / crash", output);

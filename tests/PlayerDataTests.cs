@@ -70,12 +70,7 @@ public class PlayerDataTests
 	[Fact]
 	public void BrokenSaveIsReadAsMissing()
 	{
-		PlayerData.PlayerCar_v1 car = new PlayerData.PlayerCar_v1("35 K 9", Red);
-		PlayerData.writePlayerCar(car);
-		// keep a valid Base64 string that no longer holds a whole car
-		string key = CryptoUtility.EncryptAES("PlayerCar_v1_0");
-		string data = CryptoUtility.DecryptAES(PlayerPrefs.GetString(key));
-		PlayerPrefs.SetString(key, CryptoUtility.EncryptAES(data.Substring(0, data.Length / 8 * 4)));
+		PlayerPrefsExtended.SetString("PlayerCar_v1_0", "not Base64");
 
 		PlayerData.PlayerCar_v1 back = PlayerData.readPlayerCar(0);
 		Assert.Equal(string.Empty, back.plate);

@@ -16,19 +16,19 @@ public class SettingsJobTests
 			slide " + Menu + @"graphicQualitySlider 0
 			show
 			" + Light + "slide " + Menu + "graphicQualitySlider 3\n" + Light + "slide " + Menu + "shadowsEnabledSlider 0\n" + Light, prefs);
-		Assert.Equal("Low", MenuJobTests.Value(output, Menu + "graphicQualitySelectedText"));
-		Assert.Equal("Disabled", MenuJobTests.Value(output, Menu + "shadowsEnabledSelectedText"));
+		Assert.Equal("Low", HostRun.Value(output, Menu + "graphicQualitySelectedText"));
+		Assert.Equal("Disabled", HostRun.Value(output, Menu + "shadowsEnabledSelectedText"));
 		Assert.Contains(Menu + "shadowsEnabledSlider = 0 (disabled)", output);
 		Assert.Matches("shadows=None(.|\n)*shadows=Hard(.|\n)*shadows=None", output);
 
 		output = HostRun.Run(Light + "click Settings\nshow\ntoggle " + Menu + "autoGraphicsConfigToggle on\nshow\n" + Light, prefs);
-		string[] shows = MenuJobTests.Shows(output);
+		string[] shows = HostRun.Shows(output);
 		Assert.Contains("shadows=None", output.Substring(0, output.IndexOf("> click Settings")));
-		Assert.Equal("Ultra", MenuJobTests.Value(shows[0], Menu + "graphicQualitySelectedText"));
-		Assert.Equal("Disabled", MenuJobTests.Value(shows[0], Menu + "shadowsEnabledSelectedText"));
+		Assert.Equal("Ultra", HostRun.Value(shows[0], Menu + "graphicQualitySelectedText"));
+		Assert.Equal("Disabled", HostRun.Value(shows[0], Menu + "shadowsEnabledSelectedText"));
 		Assert.Contains(Menu + "soundButton \"Sound\" [Off]", shows[0]);
-		Assert.Contains(Menu + "autoGraphicsConfigToggle \"Automatic Graphics\" [Off] off", shows[0]);
-		Assert.Equal("High", MenuJobTests.Value(shows[1], Menu + "graphicQualitySelectedText"));
+		Assert.Matches("autoGraphicsConfigToggle .* off\n", shows[0]);   // its image: PartsJobTests
+		Assert.Equal("High", HostRun.Value(shows[1], Menu + "graphicQualitySelectedText"));
 		Assert.Contains(Menu + "graphicQualitySlider = 2 (disabled)", shows[1]);
 		Assert.EndsWith("shadows=Hard", output.Substring(0, output.LastIndexOf("> quit")).TrimEnd());
 	}
@@ -41,7 +41,7 @@ public class SettingsJobTests
 	[InlineData("Star5", "exitButton", false)]
 	public void AppRatePromptAfterALevelSixWin(string star, string button, bool store)
 	{
-		string output = HostRun.Run(MenuJobTests.Unlock + @"
+		string output = HostRun.Run(HostRun.Unlock + @"
 			click Play
 			click /MenuController/LevelSelectMenu/Levels/6/level
 			click startButton" + HostRun.Park + @"
@@ -49,7 +49,7 @@ public class SettingsJobTests
 			click /MenuController/AppRateMenu/Stars/" + star + @"
 			show
 			click " + button + "\nshow", null, "--developer");
-		string[] shows = MenuJobTests.Shows(output);
+		string[] shows = HostRun.Shows(output);
 		Assert.Contains("refused: /MenuController/AppRateMenu/rateButton is not interactable", output);
 		Assert.Equal("LevelEndMenu + AppRateMenu", HostRun.Shown(shows[0], "menu"));
 		Assert.Contains("/AppRateMenu/Stars/" + star + " (star lit)", shows[0]);
@@ -63,7 +63,7 @@ public class SettingsJobTests
 	[InlineData("5", "wait 1")]
 	public void NoAppRatePromptWhenNotDue(string level, string wait)
 	{
-		string output = HostRun.Run(MenuJobTests.Unlock + @"
+		string output = HostRun.Run(HostRun.Unlock + @"
 			click Play
 			click /MenuController/LevelSelectMenu/Levels/" + level + @"/level
 			click startButton

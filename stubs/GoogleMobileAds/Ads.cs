@@ -22,7 +22,7 @@ namespace GoogleMobileAds.Api
 	public class BannerView
 	{
 		static readonly List<BannerView> live = new List<BannerView>();
-		/// <summary>True while a (not destroyed) banner is shown.</summary>
+		/// <summary>True while a banner is shown.</summary>
 		public static bool Visible { get { return live.Exists(b => b.visible); } }
 
 		public event EventHandler<EventArgs> OnAdLoaded;
@@ -52,12 +52,6 @@ namespace GoogleMobileAds.Api
 			if (visible) Console.WriteLine("[Ads] banner hidden");
 			visible = false;
 		}
-
-		public void Destroy()
-		{
-			Hide();
-			live.Remove(this);
-		}
 	}
 
 	public class InterstitialAd
@@ -65,17 +59,12 @@ namespace GoogleMobileAds.Api
 		/// <summary>The interstitial now on screen, or null. The host closes it with Shown.Close().</summary>
 		public static InterstitialAd Shown { get; private set; }
 
-		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<EventArgs> OnAdClosed;
 		bool loaded;
 
 		public InterstitialAd(string adUnitId) { }
 
-		public void LoadAd(AdRequest request)
-		{
-			loaded = true;
-			if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
-		}
+		public void LoadAd(AdRequest request) { loaded = true; }
 
 		public bool IsLoaded() { return loaded; }
 
@@ -106,9 +95,6 @@ namespace GoogleMobileAds.Api
 	{
 		static readonly RewardBasedVideoAd instance = new RewardBasedVideoAd();
 		public static RewardBasedVideoAd Instance { get { return instance; } }
-		/// <summary>True while the rewarded video is on screen; the host closes it with Instance.Close().</summary>
-		public bool shown { get; private set; }
-
 		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<EventArgs> OnAdFailedToLoad;
 		public event EventHandler<EventArgs> OnAdClosed;
@@ -124,20 +110,12 @@ namespace GoogleMobileAds.Api
 
 		public bool IsLoaded() { return loaded; }
 
+		// Nothing closes the video here, so OnAdClosed is never raised.
 		public void Show()
 		{
-			if (!loaded || shown) return;
+			if (!loaded) return;
 			loaded = false;
-			shown = true;
 			Console.WriteLine("[Ads] rewarded video shown");
-		}
-
-		public void Close()
-		{
-			if (!shown) return;
-			shown = false;
-			Console.WriteLine("[Ads] rewarded video closed");
-			if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
 		}
 	}
 }

@@ -1,16 +1,12 @@
-// Stand-in for the third-party car controller (RCCCarControllerV2): the control switch, the car's wheels and parking mode, sound muting; no driving physics; written for this project's callers.
-using System;
+// Stand-in for the third-party car controller (RCCCarControllerV2): the control switch, the car's wheels and parking mode, the sound-muting call (no sound here); no driving physics; written for this project's callers.
 using UnityEngine;
 
 public class RCCCarControllerV2 : MonoBehaviour
 {
 	public bool canControl = true;
 	public bool dorvanex_CarController_Wheels_enabled = true;
-	public bool allSoundsMuted = false;
 
-	[NonSerialized]
 	DORVANEX_CarController_Wheels wheels;
-	[NonSerialized]
 	int wheelsOwnerId;
 
 	/// <summary>Built from this car's "Wheel Transforms" and "Wheel Colliders" on first use.</summary>
@@ -30,6 +26,5 @@ public class RCCCarControllerV2 : MonoBehaviour
 
 	public void muteAllSounds(bool mute)
 	{
-		allSoundsMuted = mute;
 	}
 }

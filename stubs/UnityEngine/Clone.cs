@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -13,30 +12,17 @@ namespace UnityEngine
         // Fields of these engine types are set by the copy itself, not remapped.
         static readonly HashSet<Type> own = new HashSet<Type> { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(GameObject) };
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        // The copy is a new root object in the scene, at the original's local placement.
+        internal static GameObject Instantiate(GameObject original)
         {
-            if (!Object.Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            var srcGo = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
+            if (!Object.Alive(original)) throw new ArgumentException("The GameObject you want to instantiate is null.");
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            if (srcGo == null)
-            {
-                var copy = original.ShallowCopy();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
-            var go = CopyTree(srcGo, map);
-            go.name = srcGo.name + "(Clone)";
+            var go = CopyTree(original, map);
+            go.name = original.name + "(Clone)";
             foreach (var pair in new List<KeyValuePair<object, object>>(map))
                 if (pair.Value is Component) CopyFields(pair.Value, pair.Value.GetType(), map);
-
-            var t = go.transform;
-            Vector3 pos = srcGo.transform.position; Quaternion rot = srcGo.transform.rotation;
-            if (parent != null) { t.parentField = parent; parent.children.Add(t); }
-            if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
-            else if (worldPositionStays && parent != null) { t.position = pos; t.rotation = rot; }
-            if (parent != null && parent.gameObject.isAsset) go.MarkAsset(true);
-            else Engine.ActivateTree(go);
-            return (Object)map[original];
+            Engine.ActivateTree(go);
+            return go;
         }
 
         static GameObject CopyTree(GameObject src, Dictionary<object, object> map)
@@ -44,7 +30,7 @@ namespace UnityEngine
             var t = (Transform)src.transform.ShallowCopy();
             t.children = new List<Transform>();
             t.parentField = null;
-            var go = new GameObject(src.name, t) { tag = src.tag, layer = src.layer };
+            var go = new GameObject(src.name, t) { tag = src.tag };
             go.activeSelfValue = src.activeSelfValue;
             map[src] = go; map[src.transform] = t;
             foreach (var c in src.components)
@@ -75,7 +61,7 @@ namespace UnityEngine
                 }
         }
 
-        // Engine objects inside the copied hierarchy become their copies; arrays, lists, events and
+        // Engine objects inside the copied hierarchy become their copies; arrays, lists and
         // [Serializable] plain objects are copied; everything else is kept.
         static object CopyValue(object v, Dictionary<object, object> map)
         {
@@ -100,16 +86,6 @@ namespace UnityEngine
                 map[v] = l;
                 foreach (var e in (IList)v) l.Add(CopyValue(e, map));
                 return l;
-            }
-            if (v is UnityEventBase)
-            {
-                var e = ((UnityEventBase)v).CopyWith(d =>
-                {
-                    object target;
-                    return d.Target is Object && map.TryGetValue(d.Target, out target) ? Delegate.CreateDelegate(d.GetType(), target, d.Method) : d;
-                });
-                map[v] = e;
-                return e;
             }
             if (t.IsDefined(typeof(SerializableAttribute), false) && !t.FullName.StartsWith("System."))
             {

@@ -1,6 +1,5 @@
 // Stand-in for the game engine (UnityEngine): the frame loop, messages, activation, destruction and the host's driver calls; written for this project's callers.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -11,13 +10,10 @@ namespace UnityEngine
     {
         public static float FrameTime = 1f / 30f; // real seconds a frame takes; the host's fps command sets it
         internal static readonly List<GameObject> allObjects = new List<GameObject>();
-        internal static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+        internal static readonly List<Object> destroyQueue = new List<Object>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static float fixedAccumulator;
-
-        internal class Invocation { public MonoBehaviour target; public string method; public float due, repeat; }
 
         // ---- Driver API for the host and the tests ----
 
@@ -38,8 +34,7 @@ namespace UnityEngine
                 {
                     if (!Object.Alive(b) || b.started || !b.isActiveAndEnabled) continue;
                     b.started = true;
-                    var r = Call(b, "Start") as IEnumerator;
-                    if (r != null) b.StartCoroutine(r);
+                    Call(b, "Start");
                 }
             }
 
@@ -53,15 +48,6 @@ namespace UnityEngine
             }
             Send("Update");
 
-            foreach (var inv in invokes.ToArray())
-            {
-                if (inv.due > Time.time || !invokes.Contains(inv)) continue;
-                if (!Object.Alive(inv.target)) { invokes.Remove(inv); continue; }
-                if (!inv.target.gameObject.activeInHierarchy) continue;
-                if (inv.repeat > 0) inv.due += inv.repeat; else invokes.Remove(inv);
-                Call(inv.target, inv.method);
-            }
-
             foreach (var co in coroutines.ToArray())
             {
                 if (!Object.Alive(co.owner)) co.done = true;
@@ -72,13 +58,15 @@ namespace UnityEngine
             Send("LateUpdate");
             Send("OnGUI");
 
-            foreach (var d in destroyQueue.ToArray())
-                if (d.Value <= Time.time) { destroyQueue.Remove(d); DestroyNow(d.Key); }
+            var due = destroyQueue.ToArray();
+            destroyQueue.Clear();
+            foreach (var o in due) DestroyNow(o);
             Input.EndFrame();
         }
 
         public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
-        public static void Seconds(float realSeconds) { Frames(Math.Max(1, (int)Math.Round(realSeconds / FrameTime))); }
+        public static void Seconds(float realSeconds) { Frames(FramesFor(realSeconds)); }
+        public static int FramesFor(float realSeconds) { return Math.Max(1, (int)Math.Round(realSeconds / FrameTime)); }
 
         /// <summary>Drops every scene object and registered prefab; resets Time, Input and PlayerPrefs (in memory).</summary>
         public static void Reset()
@@ -88,7 +76,7 @@ namespace UnityEngine
                 go.destroyed = true;
                 foreach (var c in go.components) c.destroyed = true;
             }
-            allObjects.Clear(); destroyQueue.Clear(); coroutines.Clear(); invokes.Clear();
+            allObjects.Clear(); destroyQueue.Clear(); coroutines.Clear();
             fixedAccumulator = 0;
             Resources.prefabs.Clear();
             Time.Reset(); Input.Reset(); PlayerPrefs.Reset();
@@ -258,11 +246,7 @@ namespace UnityEngine
             if (b == null || !Object.Alive(b)) return;
             if (!g.isAsset && g.activeInHierarchy) Deactivate(b);
             if (b.awoken && !g.isAsset) Call(b, "OnDestroy");
-            if (b is MonoBehaviour)
-            {
-                StopCoroutines((MonoBehaviour)b, x => true);
-                invokes.RemoveAll(i => i.target == b);
-            }
+            if (b is MonoBehaviour) StopCoroutines((MonoBehaviour)b, x => true);
         }
     }
 }

@@ -11,26 +11,17 @@ namespace UnityEngine.Events
     {
         internal List<Delegate> listeners = new List<Delegate>();
         public void RemoveAllListeners() { listeners.Clear(); }
-        // A copy for an instantiated object: same listeners, each passed through remap.
-        internal UnityEventBase CopyWith(Func<Delegate, Delegate> remap)
-        {
-            var copy = (UnityEventBase)MemberwiseClone();
-            copy.listeners = listeners.ConvertAll(d => remap(d));
-            return copy;
-        }
     }
 
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void Invoke() { foreach (var d in listeners.ToArray()) ((UnityAction)d)(); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void Invoke(T0 arg0) { foreach (var d in listeners.ToArray()) ((UnityAction<T0>)d)(arg0); }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the game engine (UnityEngine.Experimental.Networking): UnityWebRequest doing a real GET; written for this project's callers.
 using System;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -16,39 +15,28 @@ namespace UnityEngine.Experimental.Networking
     public class UnityWebRequest
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
-        Task task;
+        string url;
 
-        public string url { get; set; }
-        public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
-        public long responseCode { get; private set; }
+        public DownloadHandler downloadHandler { get; } = new DownloadHandler();
         public string error { get; private set; }
         // A network failure (no answer); an HTTP error status is not one.
         public bool isError { get { return error != null; } }
-        public bool isDone { get { return task != null && task.IsCompleted; } }
 
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest { url = uri }; }
 
         /// <summary>Starts the request; the returned operation is done (and can be yielded on) when it has finished.</summary>
         public AsyncOperation Send()
         {
-            task = Task.Run(async () =>
+            var task = Task.Run(async () =>
             {
                 try
                 {
                     using (var response = await client.GetAsync(url))
-                    {
-                        responseCode = (long)response.StatusCode;
                         downloadHandler.data = await response.Content.ReadAsByteArrayAsync();
-                    }
                 }
-                catch (Exception e)
-                {
-                    var socket = e.InnerException as SocketException;
-                    error = socket != null && socket.SocketErrorCode == SocketError.HostNotFound ? "Cannot resolve destination host"
-                        : e is TaskCanceledException ? "Request timeout" : e.Message;
-                }
+                catch (Exception e) { error = e.Message; }
             });
-            return new AsyncOperation { doneCheck = () => task.IsCompleted };
+            return new AsyncOperation { done = () => task.IsCompleted };
         }
     }
 }

@@ -1,7 +1,6 @@
-// Stand-in for the game engine (UnityEngine): PlayerPrefs kept in a file, Resources (text files from the output folder, prefabs registered by the host); written for this project's callers.
+// Stand-in for the game engine (UnityEngine): PlayerPrefs kept in a file, Resources (.txt files from the output folder, prefabs registered by the host); written for this project's callers.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -45,16 +44,8 @@ namespace UnityEngine
             return sb.ToString();
         }
 
-        public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
+        public static string GetString(string key) { string v; return Values.TryGetValue(key, out v) ? v : ""; }
         public static void SetString(string key, string value) { Values[key] = value ?? ""; Save(); }
-        public static int GetInt(string key, int defaultValue = 0) { int v; return int.TryParse(GetString(key, null), out v) ? v : defaultValue; }
-        public static void SetInt(string key, int value) { SetString(key, value.ToString(CultureInfo.InvariantCulture)); }
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            float v; return float.TryParse(GetString(key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
-        }
-        public static void SetFloat(string key, float value) { SetString(key, value.ToString("R", CultureInfo.InvariantCulture)); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
         public static void Save()
@@ -71,7 +62,6 @@ namespace UnityEngine
     public static class Resources
     {
         internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
-        static readonly string[] textExtensions = { ".txt", ".json", ".bytes", ".xml" };
 
         /// <summary>
         /// Host side: makes a GameObject built in code an asset loadable at that path (it leaves the scene
@@ -85,23 +75,14 @@ namespace UnityEngine
             prefabs[path] = prefab;
         }
 
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type systemTypeInstance)
         {
             GameObject go;
-            if (systemTypeInstance != typeof(TextAsset) && prefabs.TryGetValue(path, out go) && Object.Alive(go))
-            {
-                if (systemTypeInstance.IsInstanceOfType(go)) return go;
-                if (typeof(Component).IsAssignableFrom(systemTypeInstance)) return go.GetComponent(systemTypeInstance);
-            }
+            if (prefabs.TryGetValue(path, out go) && Object.Alive(go) && systemTypeInstance.IsInstanceOfType(go)) return go;
             if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
-            foreach (var ext in textExtensions)
-            {
-                var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ext);
-                if (File.Exists(file)) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
-            }
-            return null;
+            var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
+            return File.Exists(file) ? new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) } : null;
         }
     }
 }

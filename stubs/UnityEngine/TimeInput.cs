@@ -61,7 +61,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int b) { return GetKeyUp(KeyCode.Mouse0 + b); }
         public static int touchCount { get { return touchList.Length; } }
         public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
-        public static Touch GetTouch(int index) { return touchList[index]; }
 
         internal static void EndFrame() { keysBefore.Clear(); keysBefore.UnionWith(keys); }
         internal static void Reset() { keys.Clear(); keysBefore.Clear(); touchList = new Touch[0]; mousePosition = Vector3.zero; }
@@ -90,25 +89,17 @@ namespace UnityEngine
         public static void Quit() { Console.Out.WriteLine("[Application] Quit"); }
     }
 
-    public class UnityException : Exception
-    {
-        public UnityException() { }
-        public UnityException(string message) : base(message) { }
-    }
+    public class UnityException : Exception { }
 
     public static class Debug
     {
         public static void Log(object message) { Console.Out.WriteLine("[Log] " + message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Console.Out.WriteLine("[Warning] " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.Out.WriteLine("[Error] " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception e)
         {
             var at = (e.StackTrace ?? "").Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.Length > 0);
             Console.Out.WriteLine("[Error] " + e.GetType().Name + ": " + e.Message + (at == null ? "" : " (" + at + ")"));
         }
-        public static void LogException(Exception e, Object context) { LogException(e); }
     }
 }

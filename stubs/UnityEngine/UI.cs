@@ -8,24 +8,15 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public RectTransform rectTransform { get { return GetComponent<RectTransform>(); } }
     }
     public class MaskableGraphic : Graphic { }
 
     public class Text : MaskableGraphic
     {
         public string text { get; set; } = "";
-        public Font font { get; set; }
-        public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
     }
 
-    public class Image : MaskableGraphic
-    {
-        public Sprite sprite { get; set; }
-        public float fillAmount { get; set; } = 1f;
-    }
+    public class Image : MaskableGraphic { }
 
     public class RawImage : MaskableGraphic
     {
@@ -50,7 +41,7 @@ namespace UnityEngine.UI
         public bool interactable { get; set; } = true;
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public Graphic targetGraphic { get; set; }
-        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
+        public Image image { get { return targetGraphic as Image; } }
     }
 
     public class Button : Selectable
@@ -80,11 +71,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
-        public float normalizedValue
-        {
-            get { return max == min ? 0f : (current - min) / (max - min); }
-            set { this.value = min + (max - min) * value; }
-        }
     }
 
     public class Toggle : Selectable
@@ -92,7 +78,6 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
         bool on = true;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-        public Graphic graphic { get; set; }
         public bool isOn
         {
             get { return on; }
@@ -108,7 +93,6 @@ namespace UnityEngine.UI
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public Text textComponent { get; set; }
-        public int characterLimit { get; set; }
         // Setting the text calls onValueChanged when it changes; the host types with text = s, then onEndEdit.Invoke(s).
         public string text
         {
@@ -116,7 +100,6 @@ namespace UnityEngine.UI
             set
             {
                 var v = value ?? "";
-                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
                 if (v == current) return;
                 current = v;
                 if (textComponent != null) textComponent.text = v;
@@ -125,16 +108,5 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Scrollbar : Selectable
-    {
-        public class ScrollEvent : UnityEvent<float> { }
-        float current;
-        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
-        public float size { get; set; } = 0.2f;
-        public float value
-        {
-            get { return current; }
-            set { float v = Mathf.Clamp01(value); if (v == current) return; current = v; onValueChanged.Invoke(v); }
-        }
-    }
+    public class Scrollbar : Selectable { }
 }
