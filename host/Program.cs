@@ -289,7 +289,14 @@ internal static class Program
                     Console.WriteLine("no interstitial on screen");
                     return true;
                 }
-                InterstitialAd.Shown.Close();
+                try
+                {
+                    InterstitialAd.Shown.Close();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);   // a script's fault in the close callback, logged as the engine does
+                }
                 Console.WriteLine("interstitial closed");
                 Run(3);
                 break;
