@@ -65,7 +65,7 @@ internal static class Program
             Console.WriteLine("> " + line);
             try
             {
-                if (!Command(line)) break;
+                if (!Command(line) || Engine.HasQuit) break;
             }
             catch (Exception e)
             {
@@ -76,13 +76,13 @@ internal static class Program
     }
 
     /// <summary>
-    /// Runs frames, telling when the menu on screen changes.
+    /// Runs frames, telling when the menu on screen changes; the input is handled in the first.
     /// </summary>
-    static void Run(int frames)
+    static void Run(int frames, Action input = null)
     {
-        for (int i = 0; i < frames; i++)
+        for (int i = 0; i < frames && !Engine.HasQuit; i++)
         {
-            Engine.Frame();
+            Engine.Frame(i == 0 ? input : null);
             string menu = MenuName();
             if (menu != lastMenu)
             {
@@ -190,40 +190,50 @@ internal static class Program
                 Console.WriteLine("waited " + w[1] + " s");
                 break;
             case "click":
+            {
                 Args(w, 2);
-                Click(line.Substring(line.IndexOf(' ') + 1).Trim());
-                Run(4);
+                Button button = FindButton(line.Substring(line.IndexOf(' ') + 1).Trim());
+                Run(4, () => Click(button));
                 break;
+            }
             case "type":
             {
                 Args(w, 2);
                 InputField input = NeedComponent<InputField>(w[1]);
                 string text = w.Length > 2 ? line.Substring(line.IndexOf(w[1]) + w[1].Length).Trim() : "";
-                if (!Usable(input)) return true;
-                input.text = text;
-                input.onEndEdit.Invoke(text);
-                Console.WriteLine("typed \"" + text + "\" into " + PathOf(input.gameObject));
-                Run(4);
+                Run(4, () =>
+                {
+                    if (!Usable(input)) return;
+                    input.text = text;
+                    input.onEndEdit.Invoke(text);
+                    Console.WriteLine("typed \"" + text + "\" into " + PathOf(input.gameObject));
+                });
                 break;
             }
             case "slide":
             {
                 Args(w, 3);
                 Slider slider = NeedComponent<Slider>(w[1]);
-                if (!Usable(slider)) return true;
-                slider.value = Num(w[2]);
-                Console.WriteLine("slider " + PathOf(slider.gameObject) + " = " + slider.value);
-                Run(6);
+                float value = Num(w[2]);
+                Run(6, () =>
+                {
+                    if (!Usable(slider)) return;
+                    slider.value = value;
+                    Console.WriteLine("slider " + PathOf(slider.gameObject) + " = " + slider.value);
+                });
                 break;
             }
             case "toggle":
             {
                 Args(w, 2);
                 Toggle toggle = NeedComponent<Toggle>(w[1]);
-                if (!Usable(toggle)) return true;
-                toggle.isOn = w.Length > 2 ? On(w[2]) : !toggle.isOn;
-                Console.WriteLine("toggle " + PathOf(toggle.gameObject) + " " + (toggle.isOn ? "on" : "off"));
-                Run(6);
+                bool? on = w.Length > 2 ? On(w[2]) : (bool?)null;
+                Run(6, () =>
+                {
+                    if (!Usable(toggle)) return;
+                    toggle.isOn = on ?? !toggle.isOn;
+                    Console.WriteLine("toggle " + PathOf(toggle.gameObject) + " " + (toggle.isOn ? "on" : "off"));
+                });
                 break;
             }
             case "key":
@@ -301,7 +311,7 @@ internal static class Program
                 Run(3);
                 break;
             case "quit":
-                Engine.SendToAll("OnApplicationQuit");
+                Engine.Quit();
                 Console.WriteLine("quit");
                 return false;
             default:
@@ -336,29 +346,25 @@ internal static class Program
         return true;
     }
 
-    static void Click(string target)
+    /// <summary>
+    /// A button by path, or by a name unique among the active buttons; null (and why) when there is none.
+    /// </summary>
+    static Button FindButton(string target)
     {
-        Button button = null;
-        if (target.StartsWith("/"))
-        {
-            button = NeedComponent<Button>(target);
-        }
-        else
-        {
-            Button[] found = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.name == target).ToArray();
-            if (found.Length != 1)
-            {
-                Console.WriteLine(found.Length == 0 ? "no active button named " + target
-                    : "several active buttons named " + target + ": " + string.Join(", ", found.Select(b => PathOf(b.gameObject))));
-                return;
-            }
-            button = found[0];
-        }
-        if (!Usable(button)) return;
+        if (target.StartsWith("/")) return NeedComponent<Button>(target);
+        Button[] found = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.name == target).ToArray();
+        if (found.Length == 1) return found[0];
+        Console.WriteLine(found.Length == 0 ? "no active button named " + target
+            : "several active buttons named " + target + ": " + string.Join(", ", found.Select(b => PathOf(b.gameObject))));
+        return null;
+    }
+
+    // Inside a frame (Engine.Frame's input): an exception in a listener is logged and play goes on.
+    static void Click(Button button)
+    {
+        if (button == null || !Usable(button)) return;
         Console.WriteLine("clicked " + PathOf(button.gameObject) + Label(button));
-        // as the engine's event system: an exception in a listener is logged and play goes on
-        try { button.onClick.Invoke(); }
-        catch (Exception e) { Debug.LogException(e); }
+        button.onClick.Invoke();
     }
 
     static string Label(Button b)

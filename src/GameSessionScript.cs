@@ -239,6 +239,9 @@ public class GameSessionScript : MonoBehaviour {
 		// it is shown a second time below.
 		bool adShown = false;
 		if(!LevelInfo.l[GameSession.currentLevel].skipAd) {
+			GameSession.adUtility.fullScreenAdOnClose = () => {
+				
+			};
 			adShown = GameSession.adUtility.ShowInterstitial(false);
 			gameOver_afterAd(text);
 		}

@@ -21,10 +21,10 @@ public class Prefab_CarBody : MonoBehaviour, GameMap.ObjectDataInterface {
             controller.body_color = DORVANEX_Welbelix_Utility.HexToColor(data["body_color"]);
         }
         if (data.ContainsKey("interior_color") && data["interior_color"] != string.Empty) {
-            controller.body_color = DORVANEX_Welbelix_Utility.HexToColor(data["interior_color"]);
+            controller.interior_color = DORVANEX_Welbelix_Utility.HexToColor(data["interior_color"]);
         }
         if (data.ContainsKey("dashboard_color") && data["dashboard_color"] != string.Empty) {
-            controller.body_color = DORVANEX_Welbelix_Utility.HexToColor(data["dashboard_color"]);
+            controller.dashboard_color = DORVANEX_Welbelix_Utility.HexToColor(data["dashboard_color"]);
         }
         controller.updateColor_nonPlayerCar(false);
     }

@@ -1,4 +1,9 @@
+using System;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -16,10 +21,13 @@ public class AppJobTests
 	[Fact]
 	public void MainMenuLinksOpenThePagesAndQuit()
 	{
-		string output = HostRun.Run("click Facebook\nclick Twitter\nclick Quit");
+		string output = HostRun.Run("wait 2\nclick Facebook\nclick Twitter\nclick Quit\nshow");
 		Assert.Contains("[Application] OpenURL https://www.facebook.com/", output);
 		Assert.Contains("[Application] OpenURL https://www.twitter.com/", output);
 		Assert.Contains("[Application] Quit", output);
+		// the app ends after that frame: OnApplicationQuit sends the time analytics once, no command runs after it
+		Assert.Single(Regex.Matches(output, "event TimeAnalytics / PlayerData.CameraName"));
+		Assert.DoesNotContain("> show", output);
 	}
 
 	[Fact]
@@ -50,13 +58,68 @@ public class AppJobTests
 		Assert.Equal(new[] { "1", "1", "1", "2", "3", "3", "3" }, HostRun.All(output, "level"));
 		Assert.Equal(new[] { "none", "GameOverMenu", "LevelEndMenu", "LevelEndMenu", "GameOverMenu", "GameOverMenu", "LevelEndMenu", "MainMenu" },
 			HostRun.All(output, "menu"));
+		Assert.DoesNotContain("[Error]", output);   // the crash's ad, the session's first, closes cleanly
 	}
 
-	[Fact]
-	public void AdSettingsFetchFailsAndIsTriedThreeTimes()
+	const string CrashLevel3 = HostRun.Unlock + @"
+		click Play
+		click /MenuController/LevelSelectMenu/Levels/3/level
+		click startButton
+		wait 1" + HostRun.Crash + "\nshow";
+
+	/// <summary>The ad-settings server's replacement: Python's static file server on a free port of this machine, serving folder.</summary>
+	static Process Serve(string folder, out string address)
 	{
-		string output = HostRun.Run("wait 100", options: "--developer");
-		Assert.Equal(3, Regex.Matches(output, @"\[AdUtility\] error : ").Count);
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		ProcessStartInfo start = new ProcessStartInfo("python3", "-m http.server " + port + " --bind localhost --directory \"" + folder + "\"");
+		start.RedirectStandardOutput = start.RedirectStandardError = true;
+		Process server = Process.Start(start);
+		address = "adsettings.example=localhost:" + port;
+		for (int i = 0; i < 100; i++)
+		{
+			try { using (new TcpClient("localhost", port)) return server; }
+			catch (SocketException) { Thread.Sleep(100); }
+		}
+		return server;
+	}
+
+	// The served "60 2": no interstitial at a run's end in the first 60 s after the start, one after.
+	[Fact]
+	public void AdSettingsFromTheServerSetTheGapBetweenInterstitials()
+	{
+		string address;
+		using (Process server = Serve(Path.Combine(AppContext.BaseDirectory, "adsettings"), out address))
+		try
+		{
+			string output = HostRun.Run(CrashLevel3 + "\nclick retryButton\nwait 60" + HostRun.Crash + "\nshow", options: "--developer", webRequestHost: address);
+			Assert.DoesNotContain("[AdUtility] error", output);
+			Assert.Equal(new[] { "interstitial not shown, banner up", "interstitial up, banner up" }, HostRun.All(output, "ads"));
+		}
+		finally { server.Kill(); }
+	}
+
+	// A gap under 30 s is wrong data: the defaults stay, with no retry. No answer: three tries.
+	[Fact]
+	public void AdSettingsWrongDataOrNoAnswerKeepTheDefaults()
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "adsettings-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(folder, "game"));
+		File.WriteAllText(Path.Combine(folder, "game", "settings.txt"), "10 2");
+		string address;
+		using (Process server = Serve(folder, out address))
+		try
+		{
+			string output = HostRun.Run(CrashLevel3, options: "--developer", webRequestHost: address);
+			Assert.Single(Regex.Matches(output, @"\[AdUtility\] wrong data"));
+			Assert.DoesNotContain("[AdUtility] error", output);
+			Assert.Equal("interstitial up, banner up", HostRun.Shown(output, "ads"));
+		}
+		finally { server.Kill(); Directory.Delete(folder, true); }
+
+		Assert.Equal(3, Regex.Matches(HostRun.Run("wait 100", options: "--developer"), @"\[AdUtility\] error : ").Count);
 	}
 
 	[Fact]

@@ -18,7 +18,7 @@ internal static class HostRun
 		return Path.Combine(Path.GetTempPath(), "parking-test-" + Guid.NewGuid().ToString("N") + ".prefs");
 	}
 
-	internal static string Run(string commands, string prefs = null, string options = "", string lang = "en_US.UTF-8")
+	internal static string Run(string commands, string prefs = null, string options = "", string lang = "en_US.UTF-8", string webRequestHost = null)
 	{
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" --prefs \"" + (prefs ?? NewPrefs()) + "\" " + options);
 		start.RedirectStandardInput = true;
@@ -26,6 +26,7 @@ internal static class HostRun
 		start.RedirectStandardError = true;
 		start.WorkingDirectory = Path.GetTempPath();
 		start.Environment["LANG"] = lang;
+		start.Environment["WEBREQUEST_HOST"] = webRequestHost;
 		using (Process p = Process.Start(start))
 		{
 			p.StandardInput.Write(commands.Replace("\t", "").Trim() + "\nquit\n");

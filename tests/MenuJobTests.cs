@@ -5,7 +5,9 @@ using static HostRun;
 // played through the host.
 public class MenuJobTests
 {
-	const string Win1 = HostRun.StartLevel1 + HostRun.Park;
+	// The car rolls onto the lot and stops: the level end menu opens in the frame of `speed 0`, so the
+	// next click comes right after it opens (input is handled after the new menu's Start).
+	const string Win1 = HostRun.StartLevel1 + "\nspeed 2" + HostRun.Park;
 	const string Lose1 = HostRun.StartLevel1 + HostRun.Crash;
 
 	[Fact]
@@ -55,7 +57,7 @@ public class MenuJobTests
 		string[] shows = Shows(output);
 		Assert.Equal("LevelStartMenu", HostRun.Shown(shows[0], "menu"));
 		Assert.Equal("Level : 1", Value(shows[0], "/MenuController/LevelStartMenu/levelNameText"));
-		Assert.Equal("Best : 1.10", Value(shows[0], "/MenuController/LevelStartMenu/bestTimeText"));
+		Assert.Equal("Best : 1.27", Value(shows[0], "/MenuController/LevelStartMenu/bestTimeText"));
 		Assert.Equal("3", Value(shows[0], "/MenuController/LevelStartMenu/StarPanel"));
 		Assert.Equal("RANK : 1", Value(shows[0], "/MenuController/LevelStartMenu/BestScoresPanel/Success/playerRankText"));
 		Assert.Contains("/LevelStartMenu/previousLevelButton \"<\" (disabled)", shows[0]);

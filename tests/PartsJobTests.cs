@@ -48,10 +48,10 @@ public class PartsJobTests
 		Assert.Equal("06 B 2", car.transform.Find("Chassis/Bumper_B/Plate/Text").GetComponent<Text>().text);
 
 		GameMap.ObjectData data = new GameMap.ObjectData();
-		data.data["/Car"] = new Dictionary<string, string> { { "body_color", "FF0000" }, { "dashboard_color", "" } };
+		data.data["/Car"] = new Dictionary<string, string> { { "body_color", "FF0000" }, { "interior_color", "00FF00" }, { "dashboard_color", "" } };
 		car.GetComponent<Prefab_CarBody>().GameMap_ObjectData_OnLoad(data, "/Car");
 		Assert.True(car.transform.Find("Chassis/Door_R").GetComponent<Renderer>().material.color == Color.red);
-		Assert.True(car.transform.Find("Chassis/Interior").GetComponent<Renderer>().material.color == body.interior_color);
+		Assert.True(car.transform.Find("Chassis/Interior").GetComponent<Renderer>().material.color == Color.green);
 	}
 
 	[Fact]

@@ -17,9 +17,18 @@ namespace UnityEngine
 
         // ---- Driver API for the host and the tests ----
 
-        /// <summary>Runs one frame: 1/30 s of real time, scaled by Time.timeScale for game time.</summary>
-        public static void Frame()
+        /// <summary>True once the app has quit (Application.Quit, or the host's quit): no frame runs after it.</summary>
+        public static bool HasQuit { get; private set; }
+        internal static bool quitRequested;
+
+        /// <summary>
+        /// Runs one frame: 1/30 s of real time, scaled by Time.timeScale for game time. The input
+        /// (a click, typing) is handled in it as the engine does: after the Start of every newly
+        /// active script, before FixedUpdate and Update.
+        /// </summary>
+        public static void Frame(Action input = null)
         {
+            if (HasQuit) return;
             Time.frames++;
             Time.realDelta = FrameTime;
             Time.scaledDelta = FrameTime * Time.timeScale;
@@ -36,6 +45,12 @@ namespace UnityEngine
                     b.started = true;
                     Call(b, "Start");
                 }
+            }
+
+            if (input != null)
+            {
+                try { input(); }
+                catch (Exception e) { Debug.LogException(e); }
             }
 
             // FixedUpdate as many times as fixed steps fit in the game time (at most 50 a frame).
@@ -62,6 +77,15 @@ namespace UnityEngine
             destroyQueue.Clear();
             foreach (var o in due) DestroyNow(o);
             Input.EndFrame();
+            if (quitRequested) Quit();
+        }
+
+        /// <summary>The app ends: the scripts get OnApplicationQuit once.</summary>
+        public static void Quit()
+        {
+            if (HasQuit) return;
+            HasQuit = true;
+            SendToAll("OnApplicationQuit");
         }
 
         public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
@@ -78,6 +102,7 @@ namespace UnityEngine
             }
             allObjects.Clear(); destroyQueue.Clear(); coroutines.Clear();
             fixedAccumulator = 0;
+            HasQuit = quitRequested = false;
             Resources.prefabs.Clear();
             Time.Reset(); Input.Reset(); PlayerPrefs.Reset();
         }

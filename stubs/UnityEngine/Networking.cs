@@ -1,8 +1,9 @@
 // Stand-in for the game engine (UnityEngine.Experimental.Networking): UnityWebRequest doing a real GET; written for this project's callers.
+// The setting WEBREQUEST_HOST=NAME=HOST:PORT (an environment variable) sends the requests for the host
+// name NAME to HOST:PORT, a server on this machine; without it a request goes where its URL says.
 using System;
 using System.Net.Http;
 using System.Text;
-using System.Threading.Tasks;
 
 namespace UnityEngine.Experimental.Networking
 {
@@ -22,21 +23,29 @@ namespace UnityEngine.Experimental.Networking
         // A network failure (no answer); an HTTP error status is not one.
         public bool isError { get { return error != null; } }
 
-        public static UnityWebRequest Get(string uri) { return new UnityWebRequest { url = uri }; }
+        public static UnityWebRequest Get(string uri) { return new UnityWebRequest { url = Redirect(uri) }; }
 
-        /// <summary>Starts the request; the returned operation is done (and can be yielded on) when it has finished.</summary>
+        static string Redirect(string uri)
+        {
+            var setting = (Environment.GetEnvironmentVariable("WEBREQUEST_HOST") ?? "").Split('=', 2);
+            var target = new UriBuilder(uri);
+            if (setting.Length < 2 || !string.Equals(target.Host, setting[0], StringComparison.OrdinalIgnoreCase)) return uri;
+            var to = new Uri("http://" + setting[1]);
+            target.Host = to.Host;
+            target.Port = to.Port;
+            return target.Uri.ToString();
+        }
+
+        /// <summary>Does the request. It takes no time on the engine's simulated clock: the operation is done when returned.</summary>
         public AsyncOperation Send()
         {
-            var task = Task.Run(async () =>
+            try
             {
-                try
-                {
-                    using (var response = await client.GetAsync(url))
-                        downloadHandler.data = await response.Content.ReadAsByteArrayAsync();
-                }
-                catch (Exception e) { error = e.Message; }
-            });
-            return new AsyncOperation { done = () => task.IsCompleted };
+                using (var response = client.GetAsync(url).GetAwaiter().GetResult())
+                    downloadHandler.data = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+            }
+            catch (Exception e) { error = e.Message; }
+            return new AsyncOperation { done = () => true };
         }
     }
 }

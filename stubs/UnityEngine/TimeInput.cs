@@ -86,7 +86,8 @@ namespace UnityEngine
         }
         public static string bundleIdentifier { get { return "com.example.parking"; } }
         public static void OpenURL(string url) { Console.Out.WriteLine("[Application] OpenURL " + url); }
-        public static void Quit() { Console.Out.WriteLine("[Application] Quit"); }
+        // The app ends at the end of this frame (Engine.Quit).
+        public static void Quit() { Console.Out.WriteLine("[Application] Quit"); Engine.quitRequested = true; }
     }
 
     public class UnityException : Exception { }
