@@ -299,16 +299,11 @@ internal static class Program
                     Console.WriteLine("no interstitial on screen");
                     return true;
                 }
-                try
+                Run(3, () =>
                 {
                     InterstitialAd.Shown.Close();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);   // a script's fault in the close callback, logged as the engine does
-                }
-                Console.WriteLine("interstitial closed");
-                Run(3);
+                    Console.WriteLine("interstitial closed");
+                });
                 break;
             case "quit":
                 Engine.Quit();

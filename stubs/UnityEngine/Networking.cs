@@ -45,7 +45,7 @@ namespace UnityEngine.Experimental.Networking
                     downloadHandler.data = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
             }
             catch (Exception e) { error = e.Message; }
-            return new AsyncOperation { done = () => true };
+            return new AsyncOperation();
         }
     }
 }

@@ -217,7 +217,7 @@ namespace UnityEngine
 
     // Yield instructions and coroutines.
     public class WaitForSeconds { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public class AsyncOperation { internal Func<bool> done; }
+    public class AsyncOperation { }
 
     public sealed class Coroutine
     {
@@ -243,7 +243,6 @@ namespace UnityEngine
         {
             int frame = Time.frameCount;
             if (y is WaitForSeconds) { float until = Time.time + ((WaitForSeconds)y).seconds; return () => Time.time >= until && Time.frameCount > frame; }
-            if (y is AsyncOperation) return ((AsyncOperation)y).done;
             return () => Time.frameCount > frame;
         }
     }
