@@ -38,8 +38,10 @@ public sealed class AdMob
 
     public static void cacheInterstitial()
     {
-        // Each cache call builds a new InterstitialAd, and the close handler is attached to that
-        // instance only.
+        // Each cache call destroys the previous InterstitialAd and builds a new one; the close
+        // handler is attached to that instance only.
+        if (interstitial != null)
+            interstitial.Destroy();
         interstitial = new InterstitialAd(adUnitId);
         interstitial.OnAdClosed += HandleAdClosed;
 
@@ -72,6 +74,7 @@ public sealed class AdMob
     {
         if (cacheBannerRunning)
             return;
+        cacheBannerRunning = true;
 
         banner = new BannerView(bannerAdUnitId, AdSize.Banner, AdPosition.Top);
         banner.OnAdLoaded += BannerLoaded;

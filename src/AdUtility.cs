@@ -153,11 +153,12 @@ public class AdUtility : MonoBehaviour
     void adMobOnClose()
     {
         fullScreenAdActive = false;
+        lastInterstitialShowTime = Time.realtimeSinceStartup;
         fullScreenAdOnClose();
     }
 
     /// <summary>
-    /// Unlike adMobOnClose, this restarts the minimum-gap timer. fullScreenAdOnClose must be set
+    /// Like adMobOnClose, this restarts the minimum-gap timer. fullScreenAdOnClose must be set
     /// before either close path runs.
     /// </summary>
     public void oflineAdOnClose()

@@ -74,6 +74,9 @@ public class BestScoresPanel : MonoBehaviour {
       GameSession.googlePlayUtility.LoadScores (
         LevelInfo.l [level].leaderboardId,
         ( scores, error) => {
+          // An answer for a level the player has since left is ignored.
+          if (level != this.currentLevel)
+            return;
           if (!error){
             updateBestScores (scores);
             setState (State.SUCCCESS);

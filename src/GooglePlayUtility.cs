@@ -100,9 +100,8 @@ public class GooglePlayUtility : MonoBehaviour {
 		{
 			LogManager.Log("USERS:" + "" + users.Length);
 			for(int i = 0; i < scores.list.Count; i++) {
-				// First() throws if a user id is missing from the returned profiles, and then the
-				// callback is never called.
-				scores.list[i].username = users.Where(x => x.id == scores.list[i].userId).First().userName;
+				// A user id missing from the returned profiles leaves that name null.
+				scores.list[i].username = users.Where(x => x.id == scores.list[i].userId).Select(x => x.userName).FirstOrDefault();
 			}
 			loadEndFunction(scores, false);
 		});

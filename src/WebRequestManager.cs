@@ -4,7 +4,7 @@ using UnityEngine.Experimental.Networking;
 
 /// <summary>
 /// Runs GET requests as coroutines; each callback gets either the result with a null error or null
-/// with the error text.
+/// with the error text (a network failure's, or "HTTP " and an error status such as 404).
 /// </summary>
 internal class WebRequestManager : MonoBehaviour {
 
@@ -24,23 +24,25 @@ internal class WebRequestManager : MonoBehaviour {
         // Yields until the request has finished before the result is read.
         yield return www.Send();
 
-        if (www.isError) {
-            callback(null, www.error);
+        if (www.isError || www.responseCode >= 400) {
+            callback(null, www.isError ? www.error : "HTTP " + www.responseCode);
         }
         else {
             callback(www.downloadHandler.text, null);
         }
+        www.Dispose();
     }
 
     IEnumerator GetBinary(string url, BinaryCallback callback) {
         var www = UnityWebRequest.Get(url);
         yield return www.Send();
 
-        if (www.isError) {
-            callback(null, www.error);
+        if (www.isError || www.responseCode >= 400) {
+            callback(null, www.isError ? www.error : "HTTP " + www.responseCode);
         }
         else {
             callback(www.downloadHandler.data, null);
         }
+        www.Dispose();
     }
 }

@@ -8,7 +8,7 @@ using Xunit;
 [Collection("engine")]
 public class AdRuleTests
 {
-	// One full-screen ad at a time (even forced); the minimum gap counts from the close of an offline ad.
+	// One full-screen ad at a time (even forced); the minimum gap counts from the close of an interstitial or an offline ad.
 	[Fact]
 	public void AnInterstitialWaitsForTheOneOnScreenAndForTheGap()
 	{
@@ -19,6 +19,8 @@ public class AdRuleTests
 		{
 			AdUtility ads = GameSession.adUtility;
 			ads.fullScreenAdOnClose = () => { };
+			AdUtility.MIN_INTERSTITIAL_AD_TIME = 60;   // as the ad settings fetch may set it
+			Engine.Seconds(60);
 			Assert.True(ads.ShowInterstitial());
 			InterstitialAd first = InterstitialAd.Shown;
 
@@ -29,16 +31,18 @@ public class AdRuleTests
 			Assert.Same(first, InterstitialAd.Shown);
 
 			first.Close();
-			Engine.Seconds(10);   // the next one is cached on the 10-second check
-			Assert.True(ads.ShowInterstitial());   // an interstitial's close does not start the gap
-			InterstitialAd.Shown.Close();
-
-			AdUtility.MIN_INTERSTITIAL_AD_TIME = 60;   // as the ad settings fetch may set it
-			ads.oflineAdOnClose();
-			Engine.Seconds(10);
+			Engine.Seconds(15);   // the next one is cached on the 10-second check
 			Assert.False(ads.ShowInterstitial());
 			Assert.Null(InterstitialAd.Shown);
-			Engine.Seconds(51);
+			Engine.Seconds(46);
+			Assert.True(ads.ShowInterstitial());
+			InterstitialAd.Shown.Close();
+
+			Engine.Seconds(30);
+			ads.oflineAdOnClose();
+			Engine.Seconds(40);
+			Assert.False(ads.ShowInterstitial());
+			Engine.Seconds(21);
 			Assert.True(ads.ShowInterstitial());
 			InterstitialAd.Shown.Close();
 		}

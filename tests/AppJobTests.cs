@@ -101,7 +101,7 @@ public class AppJobTests
 		finally { server.Kill(); }
 	}
 
-	// A gap under 30 s is wrong data: the defaults stay, with no retry. No answer: three tries.
+	// A gap under 30 s is wrong data: the defaults stay, with no retry. An error status (404) or no answer: three tries.
 	[Fact]
 	public void AdSettingsWrongDataOrNoAnswerKeepTheDefaults()
 	{
@@ -116,6 +116,11 @@ public class AppJobTests
 			Assert.Single(Regex.Matches(output, @"\[AdUtility\] wrong data"));
 			Assert.DoesNotContain("[AdUtility] error", output);
 			Assert.Equal("interstitial up, banner up", HostRun.Shown(output, "ads"));
+
+			File.Delete(Path.Combine(folder, "game", "settings.txt"));
+			output = HostRun.Run("wait 61", options: "--developer", webRequestHost: address);
+			Assert.Equal(3, Regex.Matches(output, @"\[AdUtility\] error : HTTP 404").Count);
+			Assert.DoesNotContain("wrong data", output);
 		}
 		finally { server.Kill(); Directory.Delete(folder, true); }
 

@@ -33,13 +33,12 @@ public class BestScoresTests
 			+ (panel.failLoginObjects.activeSelf ? "FailLogin" : "") + (panel.failNetworkObjects.activeSelf ? "FailNetwork" : "");
 	}
 
-	// A score whose player's profile no longer loads: the service never answers for that board.
+	// The service cannot be reached: no load gets an answer.
 	[Fact]
 	public void LoadsWithoutAnAnswerTimeOutAndTheQueueMovesOn()
 	{
 		StartGame(true);
-		Boards["LEADERBOARD_ID_LEVEL_1"] = new Dictionary<string, long> { { "gone", 5000 } };
-		Boards["LEADERBOARD_ID_LEVEL_2"] = Boards["LEADERBOARD_ID_LEVEL_1"];
+		PlayGamesPlatform.unreachable = true;
 		try
 		{
 			FreshGame.Click("LevelSelectMenu/Levels/1/level");
@@ -59,6 +58,23 @@ public class BestScoresTests
 			Assert.Equal("Loading", Shown());
 			Engine.Seconds(0.2f);
 			Assert.Equal("FailNetwork", Shown());
+		}
+		finally { PlayGamesPlatform.unreachable = false; }
+	}
+
+	// A score whose player's profile does not load is shown without a name.
+	[Fact]
+	public void AScoreWhosePlayersProfileDoesNotLoadIsShownWithoutAName()
+	{
+		StartGame(true);
+		Boards["LEADERBOARD_ID_LEVEL_1"] = new Dictionary<string, long> { { "local", 3270 }, { "gone", 5000 } };
+		try
+		{
+			FreshGame.Click("LevelSelectMenu/Levels/1/level");
+			Engine.Seconds(0.1f);
+			Assert.Equal("Success", Shown());
+			Assert.Equal("1) 3.27\n2) 5.00\n", panel.bestScoresValueText.text);
+			Assert.Equal("Player\n\n", panel.bestScoresNameText.text);
 		}
 		finally { Boards.Clear(); }
 	}

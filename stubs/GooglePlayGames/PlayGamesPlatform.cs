@@ -66,10 +66,14 @@ namespace GooglePlayGames
 			Console.WriteLine("[Games] leaderboard " + leaderboardId);
 		}
 
+		/// <summary>While set, score loads get no answer, as when the service cannot be reached. Tests may set it.</summary>
+		public static bool unreachable;
+
 		/// <summary>Answers at once; only the top scores (start TopScores) are served.</summary>
 		public void LoadScores(string leaderboardId, LeaderboardStart start, int rowCount, LeaderboardCollection collection,
 			LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback)
 		{
+			if (unreachable) return;
 			LeaderboardScoreData data = new LeaderboardScoreData();
 			data.Valid = user.authenticated;
 			data.Scores = new IScore[0];

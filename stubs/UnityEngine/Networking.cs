@@ -13,7 +13,7 @@ namespace UnityEngine.Experimental.Networking
         public string text { get { return data == null ? null : Encoding.UTF8.GetString(data); } }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
         string url;
@@ -22,6 +22,8 @@ namespace UnityEngine.Experimental.Networking
         public string error { get; private set; }
         // A network failure (no answer); an HTTP error status is not one.
         public bool isError { get { return error != null; } }
+        /// <summary>The answer's HTTP status (200, 404, ...); 0 without an answer.</summary>
+        public long responseCode { get; private set; }
 
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest { url = Redirect(uri) }; }
 
@@ -42,10 +44,16 @@ namespace UnityEngine.Experimental.Networking
             try
             {
                 using (var response = client.GetAsync(url).GetAwaiter().GetResult())
+                {
+                    responseCode = (long)response.StatusCode;
                     downloadHandler.data = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+                }
             }
             catch (Exception e) { error = e.Message; }
             return new AsyncOperation();
         }
+
+        /// <summary>Lets go of the downloaded data.</summary>
+        public void Dispose() { downloadHandler.data = null; }
     }
 }
