@@ -274,7 +274,7 @@ public class CamManager : MonoBehaviour
 				}
 
                 currentMirrorCamera = newCamera.GetComponent<CarCameraBase>().mirrorCamera;
-                if (currentMirrorCamera || newCamera.GetComponent<CarCameraBase>().mirrorOutput!=null)
+                if (currentMirrorCamera)
                 {
                     currentMirrorCamera.gameObject.SetActive(true);
                     // Mirror cameras stay active but disabled so Unity does not render them every
@@ -344,6 +344,9 @@ public class CamManager : MonoBehaviour
 
         cam.useOcclusionCulling = mirrorOC;
 
+        // The texture of this camera's earlier set-up is destroyed, so a camera switch leaves none behind.
+        if (cam.targetTexture != null)
+            Destroy(cam.targetTexture);
         Rect rect = image.GetComponent<RectTransform>().rect;
         RenderTexture tex = new RenderTexture(
             Mathf.RoundToInt(rect.width / mirrorResolutionDivider),

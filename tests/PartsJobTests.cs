@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using DorteTor;
 using UnityEngine;
 using UnityEngine.UI;
@@ -52,6 +53,30 @@ public class PartsJobTests
 		car.GetComponent<Prefab_CarBody>().GameMap_ObjectData_OnLoad(data, "/Car");
 		Assert.True(car.transform.Find("Chassis/Door_R").GetComponent<Renderer>().material.color == Color.red);
 		Assert.True(car.transform.Find("Chassis/Interior").GetComponent<Renderer>().material.color == Color.green);
+	}
+
+	static IEnumerable<string> Mirrors(List<bool> seen)
+	{
+		foreach (string c in (HostRun.StartLevel1 + "\nclick Button_Camera\nclick Button_Camera").Split('\n'))
+			yield return c;
+		CamManager cams = GameSession.camManager;
+		RenderTexture first = cams.currentMirrorCamera.targetTexture;
+		yield return "click Button_Camera_Mode1"; // the hood camera set up again
+		seen.Add(first == null);
+		CarCameraBase rear = GameSession.playerCar.gameObject.GetComponent<CameraList>().list[1];
+		rear.mirrorOutput = new GameObject("RearMirror").AddComponent<RawImage>(); // and no mirror camera
+		yield return "click Button_Camera";
+		seen.Add(cams.currentCameraName == "RearCamera" && cams.currentMirrorCamera == null);
+	}
+
+	[Fact]
+	public void MirrorTexturesAreNotLeftBehindAndAnOutputWithoutMirrorCameraIsIgnored()
+	{
+		List<bool> seen = new List<bool>();
+		string output = FreshGame.Run(Mirrors(seen));
+		Assert.Equal(new[] { true, true }, seen);
+		Assert.Equal(5, Regex.Matches(output, "mirrorCamera started").Count);
+		Assert.DoesNotContain("Exception", output);
 	}
 
 	[Fact]
