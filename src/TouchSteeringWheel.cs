@@ -192,7 +192,7 @@ public class TouchSteeringWheel : MonoBehaviour
 	    {
             float anglediff = calculate_angle(steeringWheelTextureRect.center,prevInputPosition) - calculate_angle(steeringWheelTextureRect.center,inputPosition);
             if (anglediff > 180)
-                anglediff = 360 - anglediff;
+                anglediff = anglediff - 360;
             if (anglediff < -180)
                 anglediff = 360 + anglediff;
             steeringWheelSteerAngle = Mathf.Clamp(steeringWheelSteerAngle + anglediff,-steeringWheelMaxSteerAngle, steeringWheelMaxSteerAngle);

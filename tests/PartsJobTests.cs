@@ -121,7 +121,10 @@ public class PartsJobTests
 		Mouse(c + new Vector2(100, 0), true);
 		Mouse(c + new Vector2(0, 100), true); // a quarter turn clockwise
 		Assert.Equal(0.25f, wheel.steerInput, 3);
-		Mouse(c + new Vector2(0, 100), false);
+		Mouse(c + new Vector2(-100, 0), true);
+		Mouse(c + new Vector2(0, -100), true); // on past the left, where the angle wraps
+		Assert.Equal(0.75f, wheel.steerInput, 3);
+		Mouse(c + new Vector2(0, -100), false);
 		Engine.Seconds(2);
 		Assert.Equal(0f, wheel.steerInput);
 
