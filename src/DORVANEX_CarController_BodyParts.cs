@@ -157,8 +157,8 @@ public class DORVANEX_CarController_BodyParts : MonoBehaviour
 			return;
 		}
 		// Blends linearly between closed and open Euler angles; ratio 0.5 gives (-55, 0, 0). This
-		// sets world rotation, not local rotation.
-		trunk.rotation = Quaternion.Euler (ratio * default_trunk_open 
+		// sets local rotation, so the part turns with the car.
+		trunk.localRotation = Quaternion.Euler (ratio * default_trunk_open 
 			                            + (1-ratio) * default_trunk_close);
 		trunk_openness = ratio;
 	}
@@ -170,7 +170,7 @@ public class DORVANEX_CarController_BodyParts : MonoBehaviour
 			LogManager.Log ("ERROR: DORVANEX_CarController_MovingParts.hood");
 			return;
 		}
-		hood.rotation = Quaternion.Euler (ratio * default_hood_open 
+		hood.localRotation = Quaternion.Euler (ratio * default_hood_open 
 			                            + (1-ratio) * default_hood_close);
 		hood_openness = ratio;
 	}
@@ -182,7 +182,7 @@ public class DORVANEX_CarController_BodyParts : MonoBehaviour
 			LogManager.Log ("ERROR: DORVANEX_CarController_MovingParts.Door_R");
 			return;
 		}
-		t.rotation = Quaternion.Euler (ratio * default_door_r_open 
+		t.localRotation = Quaternion.Euler (ratio * default_door_r_open 
 			                            + (1-ratio) * default_door_r_close);
 		door_r_openness = ratio;
 	}
@@ -194,7 +194,7 @@ public class DORVANEX_CarController_BodyParts : MonoBehaviour
 			LogManager.Log ("ERROR: DORVANEX_CarController_MovingParts.Door_L");
 			return;
 		}
-		door.rotation = Quaternion.Euler (ratio * default_door_l_open 
+		door.localRotation = Quaternion.Euler (ratio * default_door_l_open 
 			                            + (1-ratio) * default_door_l_close);
 		door_l_openness = ratio;
 	}

@@ -55,6 +55,22 @@ public class PartsJobTests
 		Assert.True(car.transform.Find("Chassis/Interior").GetComponent<Renderer>().material.color == Color.green);
 	}
 
+	[Fact]
+	public void BodyPartsOpenAlongATurnedCar()
+	{
+		GameObject car = Car();
+		car.transform.eulerAngles = new Vector3(0, 90, 0);
+		DORVANEX_CarController_BodyParts body = car.GetComponent<DORVANEX_CarController_BodyParts>();
+		body.setTrunkOpenness(1);
+		body.setHoodOpenness(1);
+		body.setDoorROpenness(1);
+		body.setDoorLOpenness(1);
+		string[] parts = { "Trunk", "Hood", "Door_R", "Door_L" };
+		Vector3[] open = { body.default_trunk_open, body.default_hood_open, body.default_door_r_open, body.default_door_l_open };
+		for (int i = 0; i < 4; i++)
+			Assert.True(car.transform.Find("Chassis/" + parts[i]).rotation == car.transform.rotation * Quaternion.Euler(open[i]), parts[i]);
+	}
+
 	static IEnumerable<string> Mirrors(List<bool> seen)
 	{
 		foreach (string c in (HostRun.StartLevel1 + "\nclick Button_Camera\nclick Button_Camera").Split('\n'))

@@ -14,6 +14,7 @@ namespace UnityEngine
         // Placement: world values are composed from the parents' local values.
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
         public Vector3 localScale { get { return localScl; } set { localScl = value; } }
+        public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
         public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
         public Vector3 lossyScale
         {
