@@ -162,9 +162,9 @@ public class CamManager : MonoBehaviour
     /// </summary>
     public void updateMainCarCamera(CarCameraBase mainCameraScript)
     {
-        Quaternion cameraRotation = mainCameraScript.transform.rotation;
-        cameraRotation.y = GameSession.playerCar.gameObject.transform.rotation.y;
-        mainCameraScript.transform.rotation = cameraRotation;
+        Vector3 cameraRotation = mainCameraScript.transform.eulerAngles;
+        cameraRotation.y = GameSession.playerCar.gameObject.transform.eulerAngles.y;
+        mainCameraScript.transform.eulerAngles = cameraRotation;
         mainCameraScript.transform.position = GameSession.playerCar.gameObject.transform.position + new Vector3(0, 5, 0);
 
         foreach (CarCamera script in mainCameraScript.GetComponents<CarCamera>())

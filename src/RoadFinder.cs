@@ -312,8 +312,8 @@ public class RoadFinder : MonoBehaviour {
 
         if (Input.GetKeyDown(KeyCode.P)) {
             // P starts from the beginning only when idle; otherwise it pauses or resumes.
-            if (state == State.IDLE) state = State.START;
-            running = !running;            
+            if (state == State.IDLE) { state = State.START; roadList_next = 0; running = true; }
+            else running = !running;
         }
 
         if (Input.GetKeyDown(KeyCode.PageUp)) {
