@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using DorteTor;
 using UnityEngine;
 using UnityEngine.UI;
@@ -55,6 +56,46 @@ public class PartsJobTests
 	}
 
 	[Fact]
+	public void BodyPartsOpenAlongATurnedCar()
+	{
+		GameObject car = Car();
+		car.transform.eulerAngles = new Vector3(0, 90, 0);
+		DORVANEX_CarController_BodyParts body = car.GetComponent<DORVANEX_CarController_BodyParts>();
+		body.setTrunkOpenness(1);
+		body.setHoodOpenness(1);
+		body.setDoorROpenness(1);
+		body.setDoorLOpenness(1);
+		string[] parts = { "Trunk", "Hood", "Door_R", "Door_L" };
+		Vector3[] open = { body.default_trunk_open, body.default_hood_open, body.default_door_r_open, body.default_door_l_open };
+		for (int i = 0; i < 4; i++)
+			Assert.True(car.transform.Find("Chassis/" + parts[i]).rotation == car.transform.rotation * Quaternion.Euler(open[i]), parts[i]);
+	}
+
+	static IEnumerable<string> Mirrors(List<bool> seen)
+	{
+		foreach (string c in (HostRun.StartLevel1 + "\nclick Button_Camera\nclick Button_Camera").Split('\n'))
+			yield return c;
+		CamManager cams = GameSession.camManager;
+		RenderTexture first = cams.currentMirrorCamera.targetTexture;
+		yield return "click Button_Camera_Mode1"; // the hood camera set up again
+		seen.Add(first == null);
+		CarCameraBase rear = GameSession.playerCar.gameObject.GetComponent<CameraList>().list[1];
+		rear.mirrorOutput = new GameObject("RearMirror").AddComponent<RawImage>(); // and no mirror camera
+		yield return "click Button_Camera";
+		seen.Add(cams.currentCameraName == "RearCamera" && cams.currentMirrorCamera == null);
+	}
+
+	[Fact]
+	public void MirrorTexturesAreNotLeftBehindAndAnOutputWithoutMirrorCameraIsIgnored()
+	{
+		List<bool> seen = new List<bool>();
+		string output = FreshGame.Run(Mirrors(seen));
+		Assert.Equal(new[] { true, true }, seen);
+		Assert.Equal(5, Regex.Matches(output, "mirrorCamera started").Count);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
 	public void WheelSizeScalesWheelAndColliderFromTheDefault()
 	{
 		GameObject car = Car();
@@ -96,7 +137,10 @@ public class PartsJobTests
 		Mouse(c + new Vector2(100, 0), true);
 		Mouse(c + new Vector2(0, 100), true); // a quarter turn clockwise
 		Assert.Equal(0.25f, wheel.steerInput, 3);
-		Mouse(c + new Vector2(0, 100), false);
+		Mouse(c + new Vector2(-100, 0), true);
+		Mouse(c + new Vector2(0, -100), true); // on past the left, where the angle wraps
+		Assert.Equal(0.75f, wheel.steerInput, 3);
+		Mouse(c + new Vector2(0, -100), false);
 		Engine.Seconds(2);
 		Assert.Equal(0f, wheel.steerInput);
 
