@@ -158,16 +158,16 @@ public class GameSessionScript : MonoBehaviour {
 		// Minimal mode is for playing a single map without menus; the timeout and level-end paths
 		// below are skipped in this mode.
 		if(minimalMode) {
-			// Every Player object is disabled and only the last one iterated is re-enabled. With
-			// no Player object player_car_first stays null and SetActive throws.
+			// Every Player object is disabled and only the first one found is re-enabled; with no
+			// Player object none is.
 			if(!minimalMode_reloadMap) {
 				GameObject player_car_first = null;
 				GameObject[] playing_cars = GameObject.FindGameObjectsWithTag("Player");
 				foreach (GameObject o in playing_cars) {
 					o.SetActive(false);
-					player_car_first = o;
+					if(player_car_first == null) player_car_first = o;
 				}
-				player_car_first.SetActive(true);
+				if(player_car_first != null) player_car_first.SetActive(true);
 			} else {
 				foreach (GameMap gameMap in FindObjectsOfType<GameMap>()) {
 					gameMap.load(gameMap.saveName);

@@ -70,4 +70,21 @@ public class DeveloperJobTests
 		Assert.True(float.Parse(HostRun.Shown(output, "timer"), System.Globalization.CultureInfo.InvariantCulture) > 1f);
 		Assert.Equal("orbit", HostRun.Shown(output, "camera"));
 	}
+
+	// Without the map reload the scene's own cars are played: the first one found.
+	[Fact]
+	public void MinimalModeWithoutReloadPlaysTheFirstCar()
+	{
+		UnityEngine.Engine.Reset();
+		FreshGame.ClearStatics();
+		Prefabs.RegisterAll();
+		Scene.Build("_Parking/Levels/Level_1");
+		UnityEngine.GameObject.Find("/GameSession").GetComponent<GameSessionScript>().minimalMode_reloadMap = false;
+		foreach (string name in new[] { "Car1", "Car2" })
+			UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("Prefabs/_Parking/Car")).name = name;
+		UnityEngine.Engine.Frames(5);
+		Assert.Equal(GameSession.GameState.RUNNING_MINIMAL, GameSession.gameState);
+		Assert.Equal("Car1", GameSession.playerCar.gameObject.name);
+		Assert.Null(UnityEngine.GameObject.Find("/Car2"));
+	}
 }
