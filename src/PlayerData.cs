@@ -262,7 +262,8 @@ public class PlayerData {
 
     public static PlayerCar_v1 readActivePlayerCar() {
         int CarID = PlayerData.readPlayerCarList().activeCarID;
-        return PlayerData.readPlayerCar(CarID);
+        // An active car whose save is missing or broken falls back to car 0, created when missing.
+        return PlayerData.readPlayerCar(CarID) ?? PlayerData.readPlayerCar(0);
     }
 
 }

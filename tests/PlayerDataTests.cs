@@ -68,6 +68,18 @@ public class PlayerDataTests
 	}
 
 	[Fact]
+	public void StartWithTheActiveCarsSaveMissingUsesTheFirstCar()
+	{
+		PlayerData.PlayerCarList_v1 list = PlayerData.readPlayerCarList();
+		list.activeCarID = 3;
+		PlayerData.savePlayerCarList(list);
+		FreshGame.ClearStatics();
+		PlayerData.init();
+		FreshGame.ClearStatics();   // the timers init started
+		Assert.Equal(0, PlayerData.readActivePlayerCar().ID);
+	}
+
+	[Fact]
 	public void BrokenSaveIsReadAsMissing()
 	{
 		PlayerPrefsExtended.SetString("PlayerCar_v1_0", "not Base64");
