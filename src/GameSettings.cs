@@ -136,8 +136,8 @@ public sealed class GameSettings {
 		get {
 			return graphicQuality_;
 		}
-		// A value not in graphicQualityOptions gives index -1 and the array lookups below throw,
-		// which init catches to fall back to the default.
+		// A value not in graphicQualityOptions gives index -1 and the array lookups below throw;
+		// init keeps such a saved value out and falls back to the default.
 		set {
 			if(isGraphicsTimeAnalyticsRunning()) {
 				LogManager.LogError("[GameSettings] change graphics settings && time analytics running");
@@ -245,7 +245,10 @@ public sealed class GameSettings {
 
 		
 		try {
-			graphicQuality = (GraphicsQuality) PlayerPrefsExtended.GetInt("GameSettings.GraphicQuality", (int) autoGraphicsConfig_DefaultGraphicsQuality );
+			GraphicsQuality savedGraphicQuality = (GraphicsQuality) PlayerPrefsExtended.GetInt("GameSettings.GraphicQuality", (int) autoGraphicsConfig_DefaultGraphicsQuality );
+			// A saved value that is not one of the options falls back to the default, as an
+			// unreadable one does.
+			graphicQuality = Array.IndexOf(graphicQualityOptions, savedGraphicQuality) < 0 ? autoGraphicsConfig_DefaultGraphicsQuality : savedGraphicQuality;
 		}
 		catch (Exception) {
 			graphicQuality = autoGraphicsConfig_DefaultGraphicsQuality;

@@ -84,4 +84,12 @@ public class GameSettingsTests
 		Init();
 		Assert.Equal(Q.High, GameSettings.graphicQuality);
 	}
+
+	[Fact]
+	public void InitReadsSavedQualityOutsideTheOptionsAsHigh()
+	{
+		PlayerPrefsExtended.SetInt("GameSettings.GraphicQuality", 25);
+		Init();
+		Assert.Equal("High Auto Shadow", GameSettings.getGraphicsConfigString());
+	}
 }
