@@ -221,9 +221,7 @@ public class MenuController : MonoBehaviour
 		}
 		
 		showMenu(mainMenu.gameObject);
-		// Called without a null check, so showMainMenu needs coinsPanel to exist, unlike
-		// showCoinsPanel.
-		coinsPanel.show();
+		showCoinsPanel();
 	}
 	
 	public

@@ -145,3 +145,19 @@ public class MenuJobTests
 		Assert.True(float.Parse(HostRun.Shown(shows[4], "timer"), System.Globalization.CultureInfo.InvariantCulture) > float.Parse(timer, System.Globalization.CultureInfo.InvariantCulture) + 0.5f);
 	}
 }
+
+[Collection("engine")]
+public class MenuRuleTests
+{
+	// The coins panel is optional (MenuController.editor_start): the menus lead back to the main menu without it.
+	[Fact]
+	public void MainMenuOpensWithoutTheCoinsPanel()
+	{
+		MenuController menus = FreshGame.Start();
+		UnityEngine.Object.DestroyImmediate(menus.transform.Find("CoinsPanel").gameObject);
+		menus.editor_start();
+		FreshGame.Click("MainMenu/FooterMenu/Garage");
+		FreshGame.Click("GarageMenu/mainMenuButton");
+		Assert.True(menus.isMenuActive(menus.mainMenu));
+	}
+}
