@@ -108,10 +108,12 @@ public class FPS_Monitor : MonoBehaviour {
 
 	private void lowerGraphicsSettings()
 	{
-		// On Normal, turning shadows off is tried first before the quality level drops.
+		// On Normal, turning shadows off is tried first before the quality level drops; the
+		// average then starts again, as the state change after a quality change restarts it.
 		if (GameSettings.graphicQuality == GameSettings.GraphicsQuality.Normal && GameSettings.shadowsEnabled)
 		{
 			GameSettings.shadowsEnabled = false;
+			reset_averageFPS ();
 			return;
 		}
 

@@ -7,8 +7,8 @@ using Q = GameSettings.GraphicsQuality;
 public class FpsMonitorTests
 {
 	// With automatic graphics, a run under 15 frames a second (judged after 5 s) lowers one step at a
-	// time: quality, then on Normal the shadows, then Low, which changes the textures, so the run
-	// waits behind a warning until the level restarts. Low is the floor.
+	// time, each on an average of its own: quality, then on Normal the shadows, then Low, which changes
+	// the textures, so the run waits behind a warning until the level restarts. Low is the floor.
 	[Fact]
 	public void ASlowRunLowersStepByStepDownToLow()
 	{
@@ -20,13 +20,15 @@ public class FpsMonitorTests
 		try
 		{
 			List<string> steps = new List<string>();
+			List<int> frames = new List<int>();
 			for (int i = 0; i < 300 && GameSettings.graphicQuality != Q.Low; i++)
 			{
 				Engine.Frame();
 				string s = GameSettings.graphicQuality + (GameSettings.shadowsEnabled ? " shadows " : " ") + GameSession.gameState;
-				if (steps.Count == 0 || steps[steps.Count - 1] != s) steps.Add(s);
+				if (steps.Count == 0 || steps[steps.Count - 1] != s) { steps.Add(s); frames.Add(i); }
 			}
 			Assert.Equal(new[] { "High shadows RUNNING", "Normal shadows RUNNING", "Normal RUNNING", "Low PAUSE" }, steps);
+			for (int k = 2; k < frames.Count; k++) Assert.True(frames[k] - frames[k - 1] >= 50, steps[k]);   // 5 s apart
 			Engine.Frames(2);
 			WarningMenu warning = GameSession.menuController.warningMenu;
 			Assert.Equal("Graphics quality: Low", warning.infoText.text);
