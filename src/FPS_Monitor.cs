@@ -34,8 +34,8 @@ public class FPS_Monitor : MonoBehaviour {
 
     public float getAverageFPS()
     {
-		// Returns -1 until the warm-up period has passed.
-		if (startTime == 0)
+		// Returns -1 until the warm-up period has passed and a frame has been counted after it.
+		if (startTime == 0 || totalTime == startTime)
 			return -1;
 		return (totalFrameCount - startFrameCount) / (totalTime - startTime);
 	}
