@@ -235,15 +235,13 @@ public class GameSessionScript : MonoBehaviour {
 		
 		GameSession.gameState = GameSession.GameState.END;
 		
-		// When an ad is allowed, the menu is shown right after the call; if the ad was not shown
-		// it is shown a second time below.
+		// When an ad is shown, the menu is shown when it closes; else it is shown below.
 		bool adShown = false;
 		if(!LevelInfo.l[GameSession.currentLevel].skipAd) {
 			GameSession.adUtility.fullScreenAdOnClose = () => {
-				
+				gameOver_afterAd(text);
 			};
 			adShown = GameSession.adUtility.ShowInterstitial(false);
-			gameOver_afterAd(text);
 		}
 		
 		if(!adShown) {
@@ -332,10 +330,9 @@ public class GameSessionScript : MonoBehaviour {
 			// passed on, so it appears only on the no-ad path.
 			if(!showAppRate && !LevelInfo.l[GameSession.currentLevel].skipAd) {
 				GameSession.adUtility.fullScreenAdOnClose = () => {
-					
+					levelEnd_afterAd(play_fill, newStars, false); // always false
 				};
 				adShown = GameSession.adUtility.ShowInterstitial(false);
-				levelEnd_afterAd(play_fill, newStars, false); // always false
 		}
 			
 			if(!adShown) {

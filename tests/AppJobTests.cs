@@ -45,7 +45,7 @@ public class AppJobTests
 	}
 
 	// Levels 1 and 2 never show an interstitial, at a crash or a win; level 3 does at each (the menu
-	// waits behind the ad; the next one is cached on the 10-second check).
+	// opens when the ad closes; the next one is cached on the 10-second check).
 	[Fact]
 	public void BannerHiddenInRunsInterstitialAtRunEndFromLevelThree()
 	{
@@ -56,7 +56,7 @@ public class AppJobTests
 		string hidden = "interstitial not shown, banner hidden", up = "interstitial not shown, banner up", ad = "interstitial up, banner up";
 		Assert.Equal(new[] { hidden, up, up, up, ad, up, ad, hidden }, HostRun.All(output, "ads"));
 		Assert.Equal(new[] { "1", "1", "1", "2", "3", "3", "3" }, HostRun.All(output, "level"));
-		Assert.Equal(new[] { "none", "GameOverMenu", "LevelEndMenu", "LevelEndMenu", "GameOverMenu", "GameOverMenu", "LevelEndMenu", "MainMenu" },
+		Assert.Equal(new[] { "none", "GameOverMenu", "LevelEndMenu", "LevelEndMenu", "none", "GameOverMenu", "none", "MainMenu" },
 			HostRun.All(output, "menu"));
 		Assert.DoesNotContain("[Error]", output);   // the crash's ad, the session's first, closes cleanly
 	}
