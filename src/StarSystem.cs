@@ -69,16 +69,16 @@ public class StarSystem : MonoBehaviour
     void StarScaleAnimation(ref Transform star, ref bool end)
     {
         float scaleSpeed = speed * Time.unscaledDeltaTime;
-        if (scaleSize >= 1)
+        if (scaleSizeTemp >= 1)
         {
-            scaleSize -= scaleSpeed;
-            star.localScale = new Vector3(scaleSize, scaleSize, scaleSize);
+            scaleSizeTemp -= scaleSpeed;
+            star.localScale = new Vector3(scaleSizeTemp, scaleSizeTemp, scaleSizeTemp);
         }
         else
         {
             star.localScale = starTempVector;
             end = true;
-            scaleSize = scaleSizeTemp;
+            scaleSizeTemp = scaleSize;
         }
     }
 
