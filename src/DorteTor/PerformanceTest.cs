@@ -117,6 +117,7 @@ namespace DorteTor {
                 foreach (GameObject o in directionalLightListOrig) {
                     o.SetActive(true);
                 }
+                GameSession.gameState = orig_gameState;
                 GameSession.menuController.showMenu(activeMenu);
                 // endFunction must be assigned before test starts, since it is called here without
                 // a check.
