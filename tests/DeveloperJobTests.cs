@@ -83,6 +83,7 @@ public class DeveloperJobTests
 		foreach (string name in new[] { "Car1", "Car2" })
 			UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("Prefabs/_Parking/Car")).name = name;
 		UnityEngine.Engine.Frames(5);
+		FreshGame.ClearStatics();   // the timers the settings started
 		Assert.Equal(GameSession.GameState.RUNNING_MINIMAL, GameSession.gameState);
 		Assert.Equal("Car1", GameSession.playerCar.gameObject.name);
 		Assert.Null(UnityEngine.GameObject.Find("/Car2"));

@@ -67,7 +67,7 @@ public class SettingsJobTests
 			click Play
 			click /MenuController/LevelSelectMenu/Levels/" + level + @"/level
 			click startButton
-			" + wait + HostRun.Park, null, "--developer");
+			" + wait + HostRun.Park + "\nclosead", null, "--developer");
 		Assert.Contains("[Host] menu: LevelEndMenu", output);
 		Assert.DoesNotContain("AppRateMenu", output);
 	}
