@@ -153,11 +153,15 @@ public class MenuRuleTests
 	[Fact]
 	public void MainMenuOpensWithoutTheCoinsPanel()
 	{
-		MenuController menus = FreshGame.Start();
-		UnityEngine.Object.DestroyImmediate(menus.transform.Find("CoinsPanel").gameObject);
-		menus.editor_start();
-		FreshGame.Click("MainMenu/FooterMenu/Garage");
-		FreshGame.Click("GarageMenu/mainMenuButton");
-		Assert.True(menus.isMenuActive(menus.mainMenu));
+		string output = FreshGame.Run(WithoutCoinsPanel());
+		Assert.DoesNotContain("[Error]", output);
+		Assert.Matches("(?m)^menu: MainMenu$", output);
+	}
+
+	static System.Collections.Generic.IEnumerable<string> WithoutCoinsPanel()
+	{
+		UnityEngine.Object.DestroyImmediate(GameSession.menuController.transform.Find("CoinsPanel").gameObject);
+		GameSession.menuController.editor_start();
+		foreach (string c in new[] { "click Garage", "click mainMenuButton", "show" }) yield return c;
 	}
 }
