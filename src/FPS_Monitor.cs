@@ -34,8 +34,8 @@ public class FPS_Monitor : MonoBehaviour {
 
     public float getAverageFPS()
     {
-		// Returns -1 until the warm-up period has passed.
-		if (startTime == 0)
+		// Returns -1 until the warm-up period has passed and a frame has been counted after it.
+		if (startTime == 0 || totalTime == startTime)
 			return -1;
 		return (totalFrameCount - startFrameCount) / (totalTime - startTime);
 	}
@@ -108,10 +108,12 @@ public class FPS_Monitor : MonoBehaviour {
 
 	private void lowerGraphicsSettings()
 	{
-		// On Normal, turning shadows off is tried first before the quality level drops.
+		// On Normal, turning shadows off is tried first before the quality level drops; the
+		// average then starts again, as the state change after a quality change restarts it.
 		if (GameSettings.graphicQuality == GameSettings.GraphicsQuality.Normal && GameSettings.shadowsEnabled)
 		{
 			GameSettings.shadowsEnabled = false;
+			reset_averageFPS ();
 			return;
 		}
 

@@ -158,16 +158,16 @@ public class GameSessionScript : MonoBehaviour {
 		// Minimal mode is for playing a single map without menus; the timeout and level-end paths
 		// below are skipped in this mode.
 		if(minimalMode) {
-			// Every Player object is disabled and only the last one iterated is re-enabled. With
-			// no Player object player_car_first stays null and SetActive throws.
+			// Every Player object is disabled and only the first one found is re-enabled; with no
+			// Player object none is.
 			if(!minimalMode_reloadMap) {
 				GameObject player_car_first = null;
 				GameObject[] playing_cars = GameObject.FindGameObjectsWithTag("Player");
 				foreach (GameObject o in playing_cars) {
 					o.SetActive(false);
-					player_car_first = o;
+					if(player_car_first == null) player_car_first = o;
 				}
-				player_car_first.SetActive(true);
+				if(player_car_first != null) player_car_first.SetActive(true);
 			} else {
 				foreach (GameMap gameMap in FindObjectsOfType<GameMap>()) {
 					gameMap.load(gameMap.saveName);
@@ -235,15 +235,13 @@ public class GameSessionScript : MonoBehaviour {
 		
 		GameSession.gameState = GameSession.GameState.END;
 		
-		// When an ad is allowed, the menu is shown right after the call; if the ad was not shown
-		// it is shown a second time below.
+		// When an ad is shown, the menu is shown when it closes; else it is shown below.
 		bool adShown = false;
 		if(!LevelInfo.l[GameSession.currentLevel].skipAd) {
 			GameSession.adUtility.fullScreenAdOnClose = () => {
-				
+				gameOver_afterAd(text);
 			};
 			adShown = GameSession.adUtility.ShowInterstitial(false);
-			gameOver_afterAd(text);
 		}
 		
 		if(!adShown) {
@@ -332,10 +330,9 @@ public class GameSessionScript : MonoBehaviour {
 			// passed on, so it appears only on the no-ad path.
 			if(!showAppRate && !LevelInfo.l[GameSession.currentLevel].skipAd) {
 				GameSession.adUtility.fullScreenAdOnClose = () => {
-					
+					levelEnd_afterAd(play_fill, newStars, false); // always false
 				};
 				adShown = GameSession.adUtility.ShowInterstitial(false);
-				levelEnd_afterAd(play_fill, newStars, false); // always false
 		}
 			
 			if(!adShown) {

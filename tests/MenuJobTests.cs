@@ -145,3 +145,23 @@ public class MenuJobTests
 		Assert.True(float.Parse(HostRun.Shown(shows[4], "timer"), System.Globalization.CultureInfo.InvariantCulture) > float.Parse(timer, System.Globalization.CultureInfo.InvariantCulture) + 0.5f);
 	}
 }
+
+[Collection("engine")]
+public class MenuRuleTests
+{
+	// The coins panel is optional (MenuController.editor_start): the menus lead back to the main menu without it.
+	[Fact]
+	public void MainMenuOpensWithoutTheCoinsPanel()
+	{
+		string output = FreshGame.Run(WithoutCoinsPanel());
+		Assert.DoesNotContain("[Error]", output);
+		Assert.Matches("(?m)^menu: MainMenu$", output);
+	}
+
+	static System.Collections.Generic.IEnumerable<string> WithoutCoinsPanel()
+	{
+		UnityEngine.Object.DestroyImmediate(GameSession.menuController.transform.Find("CoinsPanel").gameObject);
+		GameSession.menuController.editor_start();
+		foreach (string c in new[] { "click Garage", "click mainMenuButton", "show" }) yield return c;
+	}
+}
