@@ -416,8 +416,8 @@ public class GarageMenu : MonoBehaviour, MenuController.MenuInterface
         buttonBodyColor.gameObject.SetActive(true);
         ++buttonIndex;
 
-        // As with the part buttons, each rebuild replaces the button's listeners.
-        buttonBodyColor.onClick.RemoveAllListeners();
+        // No RemoveAllListeners here, unlike the part buttons, so each rebuild adds another
+        // listener to this button.
         buttonBodyColor.onClick.AddListener(delegate
         {
             closeBuyPanel();
