@@ -201,10 +201,10 @@ public class GarageMenu : MonoBehaviour, MenuController.MenuInterface
         // deselect active part
         if (upgradePart_activeButton != null)
         {
-            Text text = upgradePart_activeButton.GetComponentInChildren<Text>();
+            Text deselectedText = upgradePart_activeButton.GetComponentInChildren<Text>();
             // Strips the trailing "*" added on selection; this relies on every selected button's
             // text ending with exactly that one character.
-            text.text = text.text.Substring(0, text.text.Length - 1);
+            deselectedText.text = deselectedText.text.Substring(0, deselectedText.text.Length - 1);
             upgradePart_activeButton.interactable = true;
         }
 
@@ -212,9 +212,9 @@ public class GarageMenu : MonoBehaviour, MenuController.MenuInterface
         upgradePart_activeButton.interactable = false;
 
         // select
-        Text text2 = upgradePart_activeButton.GetComponentInChildren<Text>();
+        Text selectedText = upgradePart_activeButton.GetComponentInChildren<Text>();
         // The "*" marks the current part and is removed again on deselect.
-        text2.text += "*";
+        selectedText.text += "*";
 
         closeBuyPanel();
 
@@ -222,7 +222,7 @@ public class GarageMenu : MonoBehaviour, MenuController.MenuInterface
         if (!isPartPurchased(upgradePart_selectedCategory, currentIndex))
         {
             showBuyPanel(
-                text2.text,
+                selectedText.text,
                 currentIndex * LEVEL_1_PART_PRICE,
 
             delegate
