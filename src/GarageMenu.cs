@@ -273,22 +273,22 @@ public class GarageMenu : MonoBehaviour, MenuController.MenuInterface
         Button[] buttons = partUpgradePanel.GetComponentsInChildren<Button>();
 
         // reset ekranı
-        foreach (Button button1 in buttons)
+        foreach (Button button in buttons)
         {
-            button1.onClick.RemoveAllListeners();
-            button1.interactable = true;
+            button.onClick.RemoveAllListeners();
+            button.interactable = true;
             // Buttons beyond the part count are hidden; parts beyond the button count get no
             // button and are reported below.
             if (i < upgradeParts.list.Count)
             {
-                button1.gameObject.SetActive(true);
-                button1.interactable = true;
+                button.gameObject.SetActive(true);
+                button.interactable = true;
 
                 // button text
-                button1.GetComponentInChildren<Text>().text = getPartScreenName(upgradePart_selectedCategory, i);
+                button.GetComponentInChildren<Text>().text = getPartScreenName(upgradePart_selectedCategory, i);
 
                 // button color
-                ColorBlock colorBlock = button1.colors;
+                ColorBlock colorBlock = button.colors;
 
                 if (isPartPurchased(upgradePart_selectedCategory, i))
                 {
@@ -304,16 +304,16 @@ public class GarageMenu : MonoBehaviour, MenuController.MenuInterface
                 {
                     colorBlock.normalColor = Color.red;
                     colorBlock.disabledColor = Color.red;
-                    button1.interactable = false;
+                    button.interactable = false;
                 }
 
-                button1.colors = colorBlock;
+                button.colors = colorBlock;
 
                 // yeniden click eventi
-                Button currentButton = button1;
+                Button currentButton = button;
                 int currentIndex = i;
 
-                button1.onClick.AddListener(delegate
+                button.onClick.AddListener(delegate
                 {
                     upgradePart_onClick(currentButton, currentIndex);
                 });
@@ -321,12 +321,12 @@ public class GarageMenu : MonoBehaviour, MenuController.MenuInterface
                 // eğer aktif parça ise seçili hale getir
                 if (i == getSelectedPartIndex(upgradePart_selectedCategory))
                 {
-                    button1.onClick.Invoke();
+                    button.onClick.Invoke();
                 }
             }
             else
             {
-                button1.gameObject.SetActive(false);
+                button.gameObject.SetActive(false);
             }
             ++i;
         }
