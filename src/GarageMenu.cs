@@ -356,9 +356,9 @@ public class GarageMenu : MonoBehaviour, MenuController.MenuInterface
             Debug.LogError("[GarageMenu] list == null");
             return;
         }
-        foreach (GameObject gameObject in parts)
+        foreach (GameObject part in parts)
         {
-            gameObject.SetActive(false);
+            part.SetActive(false);
         }
         // Exactly one part per category is left active.
         parts[index].SetActive(true);
