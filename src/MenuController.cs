@@ -331,16 +331,16 @@ public class MenuController : MonoBehaviour
 	
 	
 	public
-	void hideActiveMenu(bool b)
+	void hideActiveMenu(bool hide)
 	{
 		if (activeMenu != null)
 		{
-			activeMenu.SetActive(!b);
+			activeMenu.SetActive(!hide);
 		}
 		
 		// Hides the developer button's image and disables clicks while the button object stays
 		// active.
-		developerButton.interactable = developerButton.image.enabled = !b;
+		developerButton.interactable = developerButton.image.enabled = !hide;
 	}
 	
 	public
