@@ -426,9 +426,7 @@ public class MenuController : MonoBehaviour
 				// The key is the menu's name under "/MenuController/", and the original English
 				// text is the string passed with it.
 				string key = "/MenuController/" + menu.name;
-				string translate = DorteTor.L.t(key, menuTexts_[txt]);
-				
-				txt.text = translate;
+				txt.text = DorteTor.L.t(key, menuTexts_[txt]);
 			}
 		}
 
