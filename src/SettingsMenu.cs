@@ -64,7 +64,7 @@ public class SettingsMenu : MonoBehaviour, MenuController.MenuInterface
 		// The slider value is the index into graphicQualityOptions and
 		// graphicQualityOptions_shadowDistance; e.g. index 2 reads both arrays at 2.
 		int currentQuality_i = GameSettings.getQualityIndex();
-		graphicQualitySlider.value  = (float)currentQuality_i;
+		graphicQualitySlider.value  = currentQuality_i;
 		graphicQualitySlider.interactable = !GameSettings.autoGraphicsConfig;
 		graphicQualitySelectedText.text = DorteTor.L.t("/MenuController/SettingsMenu", GameSettings.graphicQuality.ToString("G"));
 
