@@ -83,7 +83,7 @@ public class SettingsMenu : MonoBehaviour, MenuController.MenuInterface
 	/// ones updateGui raises when it sets slider values.
 	/// </summary>
 	private bool graphicsQualtiyRunning = false;
-	private bool shadowQualtiyRunning = false;
+	private bool shadowsEnabledRunning = false;
 	private bool autoconfigRunning = false;
 	private
 	void Start()
@@ -158,12 +158,12 @@ public class SettingsMenu : MonoBehaviour, MenuController.MenuInterface
 
 		shadowsEnabledSlider.onValueChanged.AddListener((float arg) =>
 		{
-			if (shadowQualtiyRunning)
+			if (shadowsEnabledRunning)
 			{
 				return;
 			}
 
-			shadowQualtiyRunning = true;
+			shadowsEnabledRunning = true;
 
 			int value = Mathf.RoundToInt(arg);
 
@@ -183,7 +183,7 @@ public class SettingsMenu : MonoBehaviour, MenuController.MenuInterface
 
 			InvokeRealTime.invokeAtFrame(() =>
 			{
-				shadowQualtiyRunning = false;
+				shadowsEnabledRunning = false;
 
 				GameSession.menuController.loadingMenu.SetActive(false);
 				GameSession.menuController.activeMenu.SetActive(true);
