@@ -32,19 +32,19 @@ public class LevelSelectMenu : MonoBehaviour, MenuController.MenuInterface
         nextPageButton = transform.FindChild("nextPageButton").GetComponent<Button>();
         previousPageButton = transform.FindChild("previousPageButton").GetComponent<Button>();
 
-        // levelCount
-        int levelCount = 0;
+        // levelButtonCount
+        int levelButtonCount = 0;
         Button[] buttons = transform.GetComponentsInChildren<Button>();
         foreach (Button button in buttons)
             if (button.name == "level")
-                ++levelCount;
+                ++levelButtonCount;
 
         // initialize
-        levelButtons = new Button[levelCount];
-        levelButtons_levelNumText = new Text[levelCount];
-        levelButtons_star1 = new GameObject[levelCount];
-        levelButtons_star2 = new GameObject[levelCount];
-        levelButtons_star3 = new GameObject[levelCount];
+        levelButtons = new Button[levelButtonCount];
+        levelButtons_levelNumText = new Text[levelButtonCount];
+        levelButtons_star1 = new GameObject[levelButtonCount];
+        levelButtons_star2 = new GameObject[levelButtonCount];
+        levelButtons_star3 = new GameObject[levelButtonCount];
 
         //! edit levelbuttons
         foreach (Button button in buttons)
