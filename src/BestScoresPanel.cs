@@ -163,15 +163,15 @@ public class BestScoresPanel : MonoBehaviour {
 
   void updateBestScores(Scores scores){
     
-    string text1 = "";
-    string text2 = "";
+    string valuesText = "";
+    string namesText = "";
     foreach( UserScore score in scores.list){
       // Leaderboard values are read as milliseconds and shown in seconds with two decimals.
-      text1 += score.rank + ") " + string.Format("{0:0.00}",score.value / 1000f) + "\n";
-      text2 +=  score.username + "\n"; 
+      valuesText += score.rank + ") " + string.Format("{0:0.00}",score.value / 1000f) + "\n";
+      namesText +=  score.username + "\n"; 
     }
-    bestScoresNameText.text = text2;
-    bestScoresValueText.text = text1;
+    bestScoresNameText.text = namesText;
+    bestScoresValueText.text = valuesText;
 
     // A rank of 0 or below is treated as the player having no rank.
     if (scores.player != null && scores.player.rank > 0) {
