@@ -74,7 +74,7 @@ public class AdUtility : MonoBehaviour
                 error = "ParseError";
             }
 
-            if (MIN_INTERSTITIAL_AD_TIME < (float)30 ||  OFFLINE_AD_TIME_MULTIPLIER < (float)1 || (!string.IsNullOrEmpty(error)))
+            if (MIN_INTERSTITIAL_AD_TIME < 30 ||  OFFLINE_AD_TIME_MULTIPLIER < 1 || (!string.IsNullOrEmpty(error)))
             {
                 LogManager.LogError("[AdUtility] wrong data");
                 MIN_INTERSTITIAL_AD_TIME = MIN_INTERSTITIAL_AD_TIME_DEFAULT;
