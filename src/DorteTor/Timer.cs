@@ -59,7 +59,7 @@ namespace DorteTor
 		//		2. Eger timer'i hic baslatmamis isen ignore edilir ve 0 degerini almis olursun (no error)
 		public static float stop(string name, bool log = true, bool delete = false)
 		{
-			if(timer_values.ContainsKey(name) || ! timer_begin.ContainsKey(name) ) return (float)0;
+			if(timer_values.ContainsKey(name) || ! timer_begin.ContainsKey(name) ) return 0;
 
 			// Uses real time, so time scaling does not affect the result.
 			float delta = Time.realtimeSinceStartup - timer_begin[name];
