@@ -29,7 +29,7 @@ namespace DorteTor {
         /// testTime, repeated once for the full scene and once per prefab, then end.
         /// </summary>
         public static void test() {
-            FPS_Monitor fspMonitor = GameObject.Find("/FPS_Monitor").GetComponent<FPS_Monitor>();
+            FPS_Monitor fpsMonitor = GameObject.Find("/FPS_Monitor").GetComponent<FPS_Monitor>();
             GameObject activeMenu = GameSession.menuController.activeMenu;
             GameSession.GameState orig_gameState = GameSession.gameState;
             string gameCodeName = GameSession.mapChanger.currentMapName;
@@ -75,13 +75,13 @@ namespace DorteTor {
                 GameSession.gameState = GameSession.GameState.PAUSE;
 
                 // add score
-                float fps = fspMonitor.totalTime / fspMonitor.totalFrameCount;
+                float frameTime = fpsMonitor.totalTime / fpsMonitor.totalFrameCount;
                 // Test -1 is the baseline with every object visible.
                 if (currentTest == -1) {
-                    averageRenderTimeOrig = fps;
+                    averageRenderTimeOrig = frameTime;
                     fpsOrig = 1.0f / averageRenderTimeOrig;
                 } else {
-                    averageRenderTime[currentTest] = fps;
+                    averageRenderTime[currentTest] = frameTime;
                     // Shows the objects of the group just measured again before the next group is
                     // hidden.
                     foreach (GameObject o in objects[testList[currentTest]]) {
