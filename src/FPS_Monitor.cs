@@ -123,14 +123,14 @@ public class FPS_Monitor : MonoBehaviour {
 		
 		if (qualityIndex < 0) qualityIndex = 0;
 		
-		string texQualityOrigin = GameSettings.graphicQualityOptions_textureQuality [qualityIndex];
+		string texQualityNew = GameSettings.graphicQualityOptions_textureQuality [qualityIndex];
 		// qualityIndex + 1 is the level in use before the decrement, so this compares old and new
 		// texture quality.
-		string texQualityNext = GameSettings.graphicQualityOptions_textureQuality [qualityIndex+1];
+		string texQualityOld = GameSettings.graphicQualityOptions_textureQuality [qualityIndex+1];
 
 		// A change in texture quality needs the level reloaded, so play pauses behind a wait
 		// message.
-		bool requireStageRestart = texQualityOrigin != texQualityNext;
+		bool requireStageRestart = texQualityNew != texQualityOld;
 		
 		if (requireStageRestart) 
 		{
