@@ -16,16 +16,16 @@ public class GooglePlayUtility : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// successFunction runs after every authentication attempt, successful or not.
+	/// endFunction runs after every authentication attempt, successful or not.
 	/// </summary>
-	public void Login(VoidFunction successFunction = null) {
+	public void Login(VoidFunction endFunction = null) {
 		LogManager.Log("[GooglePlayUtility] Login()");
 		Social.localUser.Authenticate((bool success) =>
 		{
 			LogManager.Log("Login:" + success);
 			this.isLoggedIn = success;
-			if (successFunction != null) {
-				successFunction();
+			if (endFunction != null) {
+				endFunction();
 			}
 		});
 	}
