@@ -114,9 +114,9 @@ namespace DorteTor
 				float pauseTime = Time.realtimeSinceStartup - pauseTimeStack.Pop ();
 				LogManager.Log ("[GameDebug] paused time: " + pauseTime);
 				// The keys are copied because the loop writes to the dictionary.
-				List<string> tmp = new List<string> (timer_begin.Keys);
-				foreach (string tag in tmp) {
-					timer_begin [tag] += pauseTime;
+				List<string> names = new List<string> (timer_begin.Keys);
+				foreach (string name in names) {
+					timer_begin [name] += pauseTime;
 				}
 			}
 			else if (pauseTimeStack.Count > 1) {
