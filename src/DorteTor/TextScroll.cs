@@ -33,10 +33,10 @@ namespace DorteTor{
       }
     }
     public void showEnd(){
-      RectTransform textScroll = _textScrollText.GetComponent<RectTransform>();
-      var pos = textScroll.anchoredPosition;
-      pos.y = textScroll.rect.height / 2f;
-      textScroll.anchoredPosition = pos;
+      RectTransform textRect = _textScrollText.GetComponent<RectTransform>();
+      var pos = textRect.anchoredPosition;
+      pos.y = textRect.rect.height / 2f;
+      textRect.anchoredPosition = pos;
     }
   }
   [RequireComponent(typeof(TextScroll))]
