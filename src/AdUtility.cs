@@ -13,7 +13,7 @@ public class AdUtility : MonoBehaviour
     public string admobAdUnitId;
     public string admobRewardedUnitId;
     public string admobBannerUnitId;
-    private int adSettingsWebUpdateError;
+    private int adSettingsWebUpdateErrorCount;
 
     public static readonly float MIN_INTERSTITIAL_AD_TIME_DEFAULT = 1f;
     public static readonly float OFFLINE_AD_TIME_MULTIPLIER_DEFAULT = 1f;
@@ -87,8 +87,8 @@ public class AdUtility : MonoBehaviour
             LogManager.LogError("[AdUtility] error : " + error);
             // Retries come 30 real-time seconds apart. Requests stop after the third failure, so
             // there are three requests at most.
-            adSettingsWebUpdateError++;
-            if (adSettingsWebUpdateError < 3)
+            adSettingsWebUpdateErrorCount++;
+            if (adSettingsWebUpdateErrorCount < 3)
             {
                 InvokeRealTime.invoke(delegate { adSettingsWebUpdate(); }, 30);
             }
