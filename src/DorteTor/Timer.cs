@@ -59,7 +59,7 @@ namespace DorteTor
 		//		2. Eger timer'i hic baslatmamis isen ignore edilir ve 0 degerini almis olursun (no error)
 		public static float stop(string name, bool log = true, bool delete = false)
 		{
-			if(timer_values.ContainsKey(name) || ! timer_begin.ContainsKey(name) ) return (float)0;
+			if(timer_values.ContainsKey(name) || ! timer_begin.ContainsKey(name) ) return 0;
 
 			// Uses real time, so time scaling does not affect the result.
 			float delta = Time.realtimeSinceStartup - timer_begin[name];
@@ -114,9 +114,9 @@ namespace DorteTor
 				float pauseTime = Time.realtimeSinceStartup - pauseTimeStack.Pop ();
 				LogManager.Log ("[GameDebug] paused time: " + pauseTime);
 				// The keys are copied because the loop writes to the dictionary.
-				List<string> tmp = new List<string> (timer_begin.Keys);
-				foreach (string tag in tmp) {
-					timer_begin [tag] += pauseTime;
+				List<string> names = new List<string> (timer_begin.Keys);
+				foreach (string name in names) {
+					timer_begin [name] += pauseTime;
 				}
 			}
 			else if (pauseTimeStack.Count > 1) {
