@@ -146,9 +146,9 @@ public sealed class GameSettings {
 			int qualitySettingsIndex = Array.IndexOf(graphicQualityOptions, value);
 			
 			if(!initRunning) {
-				string t1 = graphicQualityOptions_textureQuality[getQualityIndex()];
-				string t2 = graphicQualityOptions_textureQuality[qualitySettingsIndex];
-				if(t1 != t2) {
+				string oldTextureQuality = graphicQualityOptions_textureQuality[getQualityIndex()];
+				string newTextureQuality = graphicQualityOptions_textureQuality[qualitySettingsIndex];
+				if(oldTextureQuality != newTextureQuality) {
 					reloadLevelRequired = true;
 				}
 			}
