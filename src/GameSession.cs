@@ -400,18 +400,18 @@ public sealed class GameSession
 
     private static void analytics_Level_Win()
     {
-        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "win", (long)Mathf.RoundToInt(gameSessionObject.parkingTimer));
+        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "win", Mathf.RoundToInt(gameSessionObject.parkingTimer));
         // Uses the same timer value that was logged as the win time.
         int starCount = LevelInfo.calculateStarCount(currentLevel, gameSessionObject.parkingTimer);
         analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "win_starcount", starCount);
     }
     private static void analytics_Level_Crash()
     {
-        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "crash", (long)Mathf.RoundToInt(gameSessionObject.parkingTimer));
+        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "crash", Mathf.RoundToInt(gameSessionObject.parkingTimer));
     }
     private static void analytics_Level_End()
     {
-        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "end", (long)Mathf.RoundToInt(gameSessionObject.parkingTimer));
+        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "end", Mathf.RoundToInt(gameSessionObject.parkingTimer));
     }
     private static void analytics_LevelStart()
     {
@@ -420,29 +420,29 @@ public sealed class GameSession
 
     private static void analytics_Level_PauseRetry()
     {
-        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "pause-retry", (long)Mathf.RoundToInt(gameSessionObject.parkingTimer));
+        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "pause-retry", Mathf.RoundToInt(gameSessionObject.parkingTimer));
     }
 
     private static void analytics_LevelCrashRetry()
     {
-        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "crash-retry", (long)Mathf.RoundToInt(gameSessionObject.parkingTimer));
+        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "crash-retry", Mathf.RoundToInt(gameSessionObject.parkingTimer));
     }
 
     private static void analytics_LevelCrashSkip()
     {
         // Logs the stored fail count for the level instead of the time.
         int failCount = LevelInfo.getPlayerStatLevelStat("failCount",currentLevel);
-        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "crash-skipLevel", (long)failCount);
+        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "crash-skipLevel", failCount);
     }
 
     private static void analytics_LevelWinRetry()
     {
-        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "win-retry", (long)Mathf.RoundToInt(gameSessionObject.parkingTimer));
+        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "win-retry", Mathf.RoundToInt(gameSessionObject.parkingTimer));
     }
 
     private static void analytics_LevelWinNextLevel()
     {
-        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "win-startNextLevel", (long)Mathf.RoundToInt(gameSessionObject.parkingTimer));
+        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "win-startNextLevel", Mathf.RoundToInt(gameSessionObject.parkingTimer));
     }
 
     public static void restart()
