@@ -344,16 +344,14 @@ public sealed class GameSession
         // Wraps to the first level past the end. With 10 levels, index 9 gives (9 + 1) % 10 = 0.
         // This makes the skip check in the LOAD_LEVEL handler (nextLevel == currentLevel + 1)
         // false on the wrap.
-        int _nextLevel = (currentLevel + 1) % LevelInfo.l.Length;
-        loadLevel(_nextLevel);
+        loadLevel((currentLevel + 1) % LevelInfo.l.Length);
     }
 
     public static void loadPrevLevel()
     {
         // Adding Length before the modulo keeps the result non-negative. With 10 levels, index 0
         // gives (0 - 1 + 10) % 10 = 9.
-        int _prevLevel = (currentLevel - 1 + LevelInfo.l.Length) % LevelInfo.l.Length;
-        loadLevel(_prevLevel);
+        loadLevel((currentLevel - 1 + LevelInfo.l.Length) % LevelInfo.l.Length);
     }
 
     public static void loadBackgroundMap(string mapName)
