@@ -369,11 +369,11 @@ public sealed class GameSession
 
             // Menu maps sit under a folder named after gameCodeName, for example "_" + name +
             // "/Menu/" + mapName. The comparison below uses this full path.
-            string _mapName = "_" + gameCodeName + "/Menu/" + mapName;
+            string mapPath = "_" + gameCodeName + "/Menu/" + mapName;
             //load if map is different
-            if (mapChanger.currentMapName != _mapName)
+            if (mapChanger.currentMapName != mapPath)
             {
-                mapChanger.loadMap(_mapName);
+                mapChanger.loadMap(mapPath);
                 restart();
                 // false leaves the car's shadow-receiving flags as they are for menu backdrops.
                 updateObjectGraphicsQuality(false);
