@@ -233,8 +233,8 @@ public sealed class GameSession
         {
             // Above 40, red and brake lights are real lights; above 20, reverse lights are. At or
             // below those values they stay static.
-            bool redLight = (int)GameSettings.graphicQuality > 40;
-            bool reverseLight = (int)GameSettings.graphicQuality > 20;
+            bool redLight = GameSettings.graphicQuality > GameSettings.GraphicsQuality.Ultra;
+            bool reverseLight = GameSettings.graphicQuality > GameSettings.GraphicsQuality.Normal;
             playerCar.lights.staticRedLight = redLight == false;
             playerCar.lights.staticBrakeLight = redLight == false;
             playerCar.lights.staticReverseLight = reverseLight == false;
