@@ -33,8 +33,8 @@ public class PlayerData {
         if (!PlayerPrefsExtended.HasKey("PlayerData.Money")) {
             long value = 0;
             for (int levelNo=0; levelNo < LevelInfo.l.Length; levelNo ++) {
-                int c = LevelInfo.getPlayerStatLevelStat("successCount", levelNo);
-                if (c > 0) value += LevelInfo.calculatePrizeMoney(levelNo, LevelInfo.getPlayerBestTime(levelNo), 0, LevelInfo.getPlayerStarCount(levelNo));
+                int successCount = LevelInfo.getPlayerStatLevelStat("successCount", levelNo);
+                if (successCount > 0) value += LevelInfo.calculatePrizeMoney(levelNo, LevelInfo.getPlayerBestTime(levelNo), 0, LevelInfo.getPlayerStarCount(levelNo));
             }
 
             changeMoney(value);
