@@ -244,9 +244,8 @@ public class PlayerData {
         // Only car 0 is created automatically, taking any colour stored under "playerCar.color";
         // other IDs may come back null.
         if (ret == null && CarID == 0) { // first time play, auto init           
-            Color getColor = DORVANEX_Welbelix_Utility.HexToColor(PlayerPrefsExtended.GetString("playerCar.color", DORVANEX_Welbelix_Utility.ColorToHex(Color.white)));
-            string getPlate = string.Empty;
-            ret = new PlayerCar_v1(getPlate, getColor);
+            Color color = DORVANEX_Welbelix_Utility.HexToColor(PlayerPrefsExtended.GetString("playerCar.color", DORVANEX_Welbelix_Utility.ColorToHex(Color.white)));
+            ret = new PlayerCar_v1(string.Empty, color);
 
             ret.ID = 0;
             writePlayerCar(ret);
