@@ -122,7 +122,7 @@ public class PlayerData {
         /// <summary>
         /// Colour is stored as a hex string.
         /// </summary>
-        private string color = DORVANEX_Welbelix_Utility.ColorToHex((Color32)Color.white);
+        private string color = DORVANEX_Welbelix_Utility.ColorToHex(Color.white);
 
         private Dictionary<string, string> selectedParts = new Dictionary<string, string>();
         private Dictionary<string, List<string>> purchasedParts = new Dictionary<string, List<string>>();
