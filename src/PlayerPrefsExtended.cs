@@ -22,8 +22,7 @@ public class PlayerPrefsExtended
         {
             return defaultValue;
         }
-        var str = CryptoUtility.DecryptAES(serializedString);
-        return DORVANEX_Welbelix_Utility.from_Base64String<T>(str);
+        return DORVANEX_Welbelix_Utility.from_Base64String<T>(CryptoUtility.DecryptAES(serializedString));
     }
     public static void SetString(string key, string value)
     {
