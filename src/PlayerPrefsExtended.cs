@@ -50,12 +50,12 @@ public class PlayerPrefsExtended
     {
         PlayerPrefs.SetString(CryptoUtility.EncryptAES(key), CryptoUtility.EncryptAES(value.ToString()));
     }
-    public static int GetInt(string key, int defaulValue = 0)
+    public static int GetInt(string key, int defaultValue = 0)
     {
         string result = PlayerPrefs.GetString(CryptoUtility.EncryptAES(key));
         if (string.IsNullOrEmpty(result))
         {
-            return defaulValue;
+            return defaultValue;
         }
         return int.Parse(CryptoUtility.DecryptAES(result));
     }
@@ -76,12 +76,12 @@ public class PlayerPrefsExtended
     {
         PlayerPrefs.SetString(CryptoUtility.EncryptAES(key), CryptoUtility.EncryptAES(value.ToString()));
     }
-    public static long GetLong(string key, long defaulValue = 0)
+    public static long GetLong(string key, long defaultValue = 0)
     {
         string result = PlayerPrefs.GetString(CryptoUtility.EncryptAES(key));
         if (string.IsNullOrEmpty(result))
         {
-            return defaulValue;
+            return defaultValue;
         }
         return long.Parse(CryptoUtility.DecryptAES(result));
     }
