@@ -85,9 +85,9 @@ public class GameSessionScript : MonoBehaviour {
 			reset_camera(false);
 		} else {
 			// disable all driving script
-			RCCCarControllerV2[] objs = FindObjectsOfType<RCCCarControllerV2>();
-			foreach (RCCCarControllerV2 o in objs) {
-				o.GetComponent<RCCCarControllerV2>().canControl = false;
+			RCCCarControllerV2[] carControllers = FindObjectsOfType<RCCCarControllerV2>();
+			foreach (RCCCarControllerV2 carController in carControllers) {
+				carController.GetComponent<RCCCarControllerV2>().canControl = false;
 			}
 			
 			
