@@ -476,15 +476,15 @@ public class GameSessionScript : MonoBehaviour {
 	/// </summary>
 	public GameObject init_PlayerCar_ModelOnly(GameObject o) {
 		
-		string spc_prefab_name = "Prefabs/_" + gameCodeName + "/PlayerCar";
+		string playerCarPrefabName = "Prefabs/_" + gameCodeName + "/PlayerCar";
 		
-		UnityEngine.Object spc_prefab = Resources.Load(spc_prefab_name, typeof(GameObject));
-		if(spc_prefab == null) {
-			Debug.LogError("[GameSessionScript] playerCarPrefab not found : " + spc_prefab_name + ".prefab");
+		UnityEngine.Object playerCarPrefab = Resources.Load(playerCarPrefabName, typeof(GameObject));
+		if(playerCarPrefab == null) {
+			Debug.LogError("[GameSessionScript] playerCarPrefab not found : " + playerCarPrefabName + ".prefab");
 			Application.Quit();
 			return null;
 		}
-		GameObject playerCar = Instantiate(spc_prefab) as GameObject;
+		GameObject playerCar = Instantiate(playerCarPrefab) as GameObject;
 		
 		// If the prefab lacks PlayerCar_SpawnPoint the exception is swallowed and it is treated as
 		// a model car.
