@@ -233,8 +233,8 @@ public sealed class GameSession
         {
             // Above 40, red and brake lights are real lights; above 20, reverse lights are. At or
             // below those values they stay static.
-            bool redLight = (int)GameSettings.graphicQuality > 40;
-            bool reverseLight = (int)GameSettings.graphicQuality > 20;
+            bool redLight = GameSettings.graphicQuality > GameSettings.GraphicsQuality.Ultra;
+            bool reverseLight = GameSettings.graphicQuality > GameSettings.GraphicsQuality.Normal;
             playerCar.lights.staticRedLight = redLight == false;
             playerCar.lights.staticBrakeLight = redLight == false;
             playerCar.lights.staticReverseLight = reverseLight == false;
@@ -344,16 +344,14 @@ public sealed class GameSession
         // Wraps to the first level past the end. With 10 levels, index 9 gives (9 + 1) % 10 = 0.
         // This makes the skip check in the LOAD_LEVEL handler (nextLevel == currentLevel + 1)
         // false on the wrap.
-        int _nextLevel = (currentLevel + 1) % LevelInfo.l.Length;
-        loadLevel(_nextLevel);
+        loadLevel((currentLevel + 1) % LevelInfo.l.Length);
     }
 
     public static void loadPrevLevel()
     {
         // Adding Length before the modulo keeps the result non-negative. With 10 levels, index 0
         // gives (0 - 1 + 10) % 10 = 9.
-        int _prevLevel = (currentLevel - 1 + LevelInfo.l.Length) % LevelInfo.l.Length;
-        loadLevel(_prevLevel);
+        loadLevel((currentLevel - 1 + LevelInfo.l.Length) % LevelInfo.l.Length);
     }
 
     public static void loadBackgroundMap(string mapName)
@@ -371,11 +369,11 @@ public sealed class GameSession
 
             // Menu maps sit under a folder named after gameCodeName, for example "_" + name +
             // "/Menu/" + mapName. The comparison below uses this full path.
-            string _mapName = "_" + gameCodeName + "/Menu/" + mapName;
+            string mapPath = "_" + gameCodeName + "/Menu/" + mapName;
             //load if map is different
-            if (mapChanger.currentMapName != _mapName)
+            if (mapChanger.currentMapName != mapPath)
             {
-                mapChanger.loadMap(_mapName);
+                mapChanger.loadMap(mapPath);
                 restart();
                 // false leaves the car's shadow-receiving flags as they are for menu backdrops.
                 updateObjectGraphicsQuality(false);
@@ -400,18 +398,18 @@ public sealed class GameSession
 
     private static void analytics_Level_Win()
     {
-        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "win", (long)Mathf.RoundToInt(gameSessionObject.parkingTimer));
+        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "win", Mathf.RoundToInt(gameSessionObject.parkingTimer));
         // Uses the same timer value that was logged as the win time.
         int starCount = LevelInfo.calculateStarCount(currentLevel, gameSessionObject.parkingTimer);
         analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "win_starcount", starCount);
     }
     private static void analytics_Level_Crash()
     {
-        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "crash", (long)Mathf.RoundToInt(gameSessionObject.parkingTimer));
+        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "crash", Mathf.RoundToInt(gameSessionObject.parkingTimer));
     }
     private static void analytics_Level_End()
     {
-        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "end", (long)Mathf.RoundToInt(gameSessionObject.parkingTimer));
+        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "end", Mathf.RoundToInt(gameSessionObject.parkingTimer));
     }
     private static void analytics_LevelStart()
     {
@@ -420,29 +418,29 @@ public sealed class GameSession
 
     private static void analytics_Level_PauseRetry()
     {
-        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "pause-retry", (long)Mathf.RoundToInt(gameSessionObject.parkingTimer));
+        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "pause-retry", Mathf.RoundToInt(gameSessionObject.parkingTimer));
     }
 
     private static void analytics_LevelCrashRetry()
     {
-        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "crash-retry", (long)Mathf.RoundToInt(gameSessionObject.parkingTimer));
+        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "crash-retry", Mathf.RoundToInt(gameSessionObject.parkingTimer));
     }
 
     private static void analytics_LevelCrashSkip()
     {
         // Logs the stored fail count for the level instead of the time.
         int failCount = LevelInfo.getPlayerStatLevelStat("failCount",currentLevel);
-        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "crash-skipLevel", (long)failCount);
+        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "crash-skipLevel", failCount);
     }
 
     private static void analytics_LevelWinRetry()
     {
-        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "win-retry", (long)Mathf.RoundToInt(gameSessionObject.parkingTimer));
+        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "win-retry", Mathf.RoundToInt(gameSessionObject.parkingTimer));
     }
 
     private static void analytics_LevelWinNextLevel()
     {
-        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "win-startNextLevel", (long)Mathf.RoundToInt(gameSessionObject.parkingTimer));
+        analytics.Log("Level", LevelInfo.getLevelName(currentLevel), "win-startNextLevel", Mathf.RoundToInt(gameSessionObject.parkingTimer));
     }
 
     public static void restart()

@@ -33,8 +33,8 @@ public class PlayerData {
         if (!PlayerPrefsExtended.HasKey("PlayerData.Money")) {
             long value = 0;
             for (int levelNo=0; levelNo < LevelInfo.l.Length; levelNo ++) {
-                int c = LevelInfo.getPlayerStatLevelStat("successCount", levelNo);
-                if (c > 0) value += LevelInfo.calculatePrizeMoney(levelNo, LevelInfo.getPlayerBestTime(levelNo), 0, LevelInfo.getPlayerStarCount(levelNo));
+                int successCount = LevelInfo.getPlayerStatLevelStat("successCount", levelNo);
+                if (successCount > 0) value += LevelInfo.calculatePrizeMoney(levelNo, LevelInfo.getPlayerBestTime(levelNo), 0, LevelInfo.getPlayerStarCount(levelNo));
             }
 
             changeMoney(value);
@@ -122,7 +122,7 @@ public class PlayerData {
         /// <summary>
         /// Colour is stored as a hex string.
         /// </summary>
-        private string color = DORVANEX_Welbelix_Utility.ColorToHex((Color32)Color.white);
+        private string color = DORVANEX_Welbelix_Utility.ColorToHex(Color.white);
 
         private Dictionary<string, string> selectedParts = new Dictionary<string, string>();
         private Dictionary<string, List<string>> purchasedParts = new Dictionary<string, List<string>>();
@@ -244,9 +244,8 @@ public class PlayerData {
         // Only car 0 is created automatically, taking any colour stored under "playerCar.color";
         // other IDs may come back null.
         if (ret == null && CarID == 0) { // first time play, auto init           
-            Color getColor = DORVANEX_Welbelix_Utility.HexToColor(PlayerPrefsExtended.GetString("playerCar.color", DORVANEX_Welbelix_Utility.ColorToHex(Color.white)));
-            string getPlate = string.Empty;
-            ret = new PlayerCar_v1(getPlate, getColor);
+            Color color = DORVANEX_Welbelix_Utility.HexToColor(PlayerPrefsExtended.GetString("playerCar.color", DORVANEX_Welbelix_Utility.ColorToHex(Color.white)));
+            ret = new PlayerCar_v1(string.Empty, color);
 
             ret.ID = 0;
             writePlayerCar(ret);
