@@ -422,8 +422,8 @@ public class CamManager : MonoBehaviour
 				RenderSettings.fog = true;
                 RenderSettings.fogColor = Color.black;
                 RenderSettings.fogMode = FogMode.Linear;
-				RenderSettings.fogStartDistance = (float)mirrorFogStart;
-                RenderSettings.fogEndDistance = (float)mirrorFogEnd;
+				RenderSettings.fogStartDistance = mirrorFogStart;
+                RenderSettings.fogEndDistance = mirrorFogEnd;
 			}
 
             if (currentMirrorCamera != null)
