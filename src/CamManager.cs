@@ -220,14 +220,14 @@ public class CamManager : MonoBehaviour
         foreach (CarCameraBase camera in cameraOrder)
             camera.enabled = false;
 
-        CarCameraBase camera1 = cameraOrder.Where(x => x.cameraName == cameraName).FirstOrDefault();
-        if (camera1 != null)
+        CarCameraBase chosenCamera = cameraOrder.Where(x => x.cameraName == cameraName).FirstOrDefault();
+        if (chosenCamera != null)
         {
             newCamera = mainCamera.gameObject;
-            camera1.enabled = true;
+            chosenCamera.enabled = true;
 
-            camera1.transform.parent = null;
-            updateMainCarCamera(camera1);
+            chosenCamera.transform.parent = null;
+            updateMainCarCamera(chosenCamera);
         }
         else
         {
