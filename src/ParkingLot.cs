@@ -94,7 +94,7 @@ public class ParkingLot : MonoBehaviour
         }
         else
         {
-            go = ((Transform)t).gameObject;
+            go = t.gameObject;
         }
         go.transform.localPosition = localPosition;
         go.transform.localScale = localScale;
