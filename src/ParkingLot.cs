@@ -50,11 +50,11 @@ public class ParkingLot : MonoBehaviour
         {
             if (debugMode)
             {
-                parkingLot[i].GetComponent<Renderer>().material.color = (parkingLot_status >> i) % 2 == 0 ? c : debugModeColor;
+                intersections[i].GetComponent<Renderer>().material.color = (parkingLot_status >> i) % 2 == 0 ? c : debugModeColor;
             }
             else
             {
-                parkingLot[i].GetComponent<Renderer>().material.color = c;
+                intersections[i].GetComponent<Renderer>().material.color = c;
             }
         }
     }
@@ -70,16 +70,16 @@ public class ParkingLot : MonoBehaviour
     public Color defaultColor = Color.white;
     public Color debugModeColor = Color.red;
 
-    private ParkingLot_Intersection[] parkingLot = null;
+    private ParkingLot_Intersection[] intersections = null;
     void Start()
     {
         parkingLot_status = 0;
-        parkingLot = new ParkingLot_Intersection[9];
+        intersections = new ParkingLot_Intersection[9];
         for (int i = 0; i < 9; i++)
         {
-            parkingLot[i] = transform.FindChild(IntersectionNames[i]).GetComponent<ParkingLot_Intersection>();
+            intersections[i] = transform.FindChild(IntersectionNames[i]).GetComponent<ParkingLot_Intersection>();
             int closure_i = i;
-            parkingLot[i].intersection_changed = (x) => parkinglot_changed(closure_i, x);
+            intersections[i].intersection_changed = (x) => parkinglot_changed(closure_i, x);
         }
     }
     void add_ParkingLot_Intersection(String name, bool meshEnabled, Vector3 localPosition, Vector3 localScale)
@@ -138,8 +138,8 @@ public class ParkingLot : MonoBehaviour
         add_ParkingLot_Intersection("W1", showLinesOut,
             new Vector3(0.5f-lineThickness*0.5f*X, 0, 0), new Vector3(lineThickness * X, lineThickness, 1));
 
-        foreach(var i in GetComponentsInChildren<ParkingLot_Intersection>())
-            i.GetComponent<Renderer>().material.color=defaultColor;
+        foreach(var intersection in GetComponentsInChildren<ParkingLot_Intersection>())
+            intersection.GetComponent<Renderer>().material.color=defaultColor;
     }
 
 }
