@@ -206,18 +206,18 @@ public class TouchSteeringWheel : MonoBehaviour
             steeringWheelSteerAngle = Mathf.Lerp(steeringWheelSteerAngle, 0, Time.deltaTime);
             if (!Mathf.Approximately(0f, steeringWheelSteerAngle))
             {
-                float temp = steeringWheelResetPosspeed * Time.deltaTime;
-                if (Mathf.Abs(temp) > Mathf.Abs(steeringWheelSteerAngle))
+                float resetStep = steeringWheelResetPosspeed * Time.deltaTime;
+                if (Mathf.Abs(resetStep) > Mathf.Abs(steeringWheelSteerAngle))
                 {
                     steeringWheelSteerAngle = 0.0f;
                 }
                 else if (steeringWheelSteerAngle > 0)
                 {
-                    steeringWheelSteerAngle -= temp;
+                    steeringWheelSteerAngle -= resetStep;
                 }
                 else
                 {
-                   steeringWheelSteerAngle += temp;
+                   steeringWheelSteerAngle += resetStep;
                 }
             }
 
