@@ -32,17 +32,17 @@ public class ParkingTimerColorChanger : MonoBehaviour {
             return;
         }
 
-        float currentInterval = times[nextIndex];
+        float nextTime = times[nextIndex];
         // Colour holds still until changeStart of the way through the segment, e.g. times 10 and
         // 20 with 0.75 start blending at 17.5.
-        float colorChangeInterval = (1 - changeStart) * times[nextIndex - 1] + changeStart * times[nextIndex];
+        float colorChangeTime = (1 - changeStart) * times[nextIndex - 1] + changeStart * times[nextIndex];
         Color diff = colors[nextIndex] - colors[nextIndex - 1];
         float k = 0;
 
-        if (GameSession.parkingTimer > colorChangeInterval) {
+        if (GameSession.parkingTimer > colorChangeTime) {
             // Eased blend from 0 to 1 over the rest of the segment; with pow 3, halfway through
             // the blend gives k = 0.125.
-            k = Mathf.Pow((GameSession.parkingTimer - colorChangeInterval) / (currentInterval - colorChangeInterval), changeColorPow);
+            k = Mathf.Pow((GameSession.parkingTimer - colorChangeTime) / (nextTime - colorChangeTime), changeColorPow);
         }
 
         Color newColor = colors[nextIndex - 1] + diff * k;
