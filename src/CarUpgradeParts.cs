@@ -44,8 +44,8 @@ public class CarUpgradeParts : MonoBehaviour {
 		get {
 			if (upgradeParts_ == null) {
 				upgradeParts_ = new Dictionary<string, CarUpgradeParts.UpgradeParts>();
-				foreach (UpgradeParts a in upgradePartsList) {
-					upgradeParts.Add (a.categoryName, a);
+				foreach (UpgradeParts parts in upgradePartsList) {
+					upgradeParts.Add (parts.categoryName, parts);
 				}
 			}
 			return upgradeParts_;
@@ -57,8 +57,8 @@ public class CarUpgradeParts : MonoBehaviour {
 		get {
 			if (paintParts_ == null) {
 				paintParts_ = new Dictionary<string, CarUpgradeParts.PaintParts>();
-				foreach (PaintParts a in paintPartsList) {
-					paintParts_.Add (a.categoryName, a);
+				foreach (PaintParts parts in paintPartsList) {
+					paintParts_.Add (parts.categoryName, parts);
 				}
 			}
 			return paintParts_;
@@ -79,23 +79,23 @@ public class CarUpgradeParts : MonoBehaviour {
     /// </summary>
     public void setColor(string categoryName, string subCategoryName, Color color, bool changeSharedMaterial = false) 
 	{
-		foreach (PaintPart a in paintParts [categoryName].list) {
-			if (subCategoryName != null && a.subCategoryName != subCategoryName) continue;
+		foreach (PaintPart part in paintParts [categoryName].list) {
+			if (subCategoryName != null && part.subCategoryName != subCategoryName) continue;
 			Material[] paintMaterials;
             if (changeSharedMaterial)
             {
                 // sharedMaterials changes the asset used by every renderer sharing it; materials
                 // gives per-renderer instances.
-                paintMaterials = a.gameObject.GetComponent<Renderer>().sharedMaterials;
+                paintMaterials = part.gameObject.GetComponent<Renderer>().sharedMaterials;
             }
             else
             {
-                paintMaterials = a.gameObject.GetComponent<Renderer>().materials;
+                paintMaterials = part.gameObject.GetComponent<Renderer>().materials;
             }
-            foreach (int b in a.materialIndexList) 
+            foreach (int materialIndex in part.materialIndexList) 
 			{
 				// Each index must be within the renderer's material array.
-				paintMaterials [b].color = color;
+				paintMaterials [materialIndex].color = color;
 			}
 		}
 	}
