@@ -177,12 +177,12 @@ public class DORVANEX_CarController_BodyParts : MonoBehaviour
 	
 	public void setDoorROpenness(float ratio)
 	{
-		Transform t = find_door_r ();
-		if (t == null) {
+		Transform door = find_door_r ();
+		if (door == null) {
 			LogManager.Log ("ERROR: DORVANEX_CarController_MovingParts.Door_R");
 			return;
 		}
-		t.localRotation = Quaternion.Euler (ratio * default_door_r_open 
+		door.localRotation = Quaternion.Euler (ratio * default_door_r_open 
 			                            + (1-ratio) * default_door_r_close);
 		door_r_openness = ratio;
 	}
