@@ -44,18 +44,18 @@ public class DORVANEX_CarController_Wheels {
 		}
 	}
 	
-	private void set_wheel_radius( int no, float r ) {
+	private void set_wheel_radius( int no, float radiusScale ) {
 		// boyuta scale etmek lazim, y ve z
-		LogManager.Log ("set_wheel_radius "+no+" "+r);
+		LogManager.Log ("set_wheel_radius "+no+" "+radiusScale);
 		Vector3 defaultScale = wheels_defaultScale [no];
 		Vector3 wheels_localScale = wheels [no].transform.localScale;
 		// Only y and z scale with the radius; x (the width) is kept.
-		wheels_localScale.y = defaultScale.y * r;
-		wheels_localScale.z = defaultScale.z * r;
+		wheels_localScale.y = defaultScale.y * radiusScale;
+		wheels_localScale.z = defaultScale.z * radiusScale;
 		wheels [no].transform.localScale = wheels_localScale;
 
 		// collider'i da scale etmek lazim y ve z
-		wheelColliders [no].radius = wheelColliders_defaultRadius [no] * r;
+		wheelColliders [no].radius = wheelColliders_defaultRadius [no] * radiusScale;
 	}
 
 	// 1 = no change
