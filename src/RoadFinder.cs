@@ -265,13 +265,13 @@ public class RoadFinder : MonoBehaviour {
         }
     }
 
-    void move(Direction direction, float w) {
+    void move(Direction direction, float distance) {
         Vector3 v = transform.position;
         // Direction angle is added to the current heading; with heading 90, FORWARD moves along
         // +x.
-        float a = directionAngles[(int)direction] + transform.eulerAngles.y;
-        v.x += w * Mathf.Sin(Mathf.Deg2Rad * a);
-        v.z += w * Mathf.Cos(Mathf.Deg2Rad * a);
+        float angle = directionAngles[(int)direction] + transform.eulerAngles.y;
+        v.x += distance * Mathf.Sin(Mathf.Deg2Rad * angle);
+        v.z += distance * Mathf.Cos(Mathf.Deg2Rad * angle);
         transform.position = v;
 
         move_lastDirection = direction;
