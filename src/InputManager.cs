@@ -74,17 +74,17 @@ public static class InputManager
 			if (!inputs.ContainsKey(id))
 				screenInputList.Remove(id);
 
-		foreach (KeyValuePair<int, Vector2> i in inputs)
+		foreach (KeyValuePair<int, Vector2> input in inputs)
 		{
-			ScreenInput s;
-			if (screenInputList.TryGetValue(i.Key, out s))
+			ScreenInput screenInput;
+			if (screenInputList.TryGetValue(input.Key, out screenInput))
 			{
-				s.pos_old = s.pos;
-				s.pos = i.Value;
-				s.newInput = false;
+				screenInput.pos_old = screenInput.pos;
+				screenInput.pos = input.Value;
+				screenInput.newInput = false;
 			}
 			else
-				screenInputList[i.Key] = new ScreenInput { pos = i.Value, pos_old = i.Value, newInput = true };
+				screenInputList[input.Key] = new ScreenInput { pos = input.Value, pos_old = input.Value, newInput = true };
 		}
 
 		// the first input ends: follow another one still held
