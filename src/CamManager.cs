@@ -220,14 +220,14 @@ public class CamManager : MonoBehaviour
         foreach (CarCameraBase camera in cameraOrder)
             camera.enabled = false;
 
-        CarCameraBase camera1 = cameraOrder.Where(x => x.cameraName == cameraName).FirstOrDefault();
-        if (camera1 != null)
+        CarCameraBase chosenCamera = cameraOrder.Where(x => x.cameraName == cameraName).FirstOrDefault();
+        if (chosenCamera != null)
         {
             newCamera = mainCamera.gameObject;
-            camera1.enabled = true;
+            chosenCamera.enabled = true;
 
-            camera1.transform.parent = null;
-            updateMainCarCamera(camera1);
+            chosenCamera.transform.parent = null;
+            updateMainCarCamera(chosenCamera);
         }
         else
         {
@@ -422,8 +422,8 @@ public class CamManager : MonoBehaviour
 				RenderSettings.fog = true;
                 RenderSettings.fogColor = Color.black;
                 RenderSettings.fogMode = FogMode.Linear;
-				RenderSettings.fogStartDistance = (float)mirrorFogStart;
-                RenderSettings.fogEndDistance = (float)mirrorFogEnd;
+				RenderSettings.fogStartDistance = mirrorFogStart;
+                RenderSettings.fogEndDistance = mirrorFogEnd;
 			}
 
             if (currentMirrorCamera != null)
