@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class ParkingLot_Intersection : MonoBehaviour
 {
-    public delegate void delegate_set_bool(Collider collider);
-    public delegate_set_bool intersection_changed;
+    public delegate void delegate_set_collider(Collider collider);
+    public delegate_set_collider intersection_changed;
     void OnTriggerEnter(Collider other)
     {
         if (other.name != "ParkingCollider") return;
